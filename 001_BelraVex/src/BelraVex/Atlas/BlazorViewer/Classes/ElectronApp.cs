@@ -1,0 +1,53 @@
+using System;
+using System.Threading.Tasks;
+using ElectronNET.API;
+using ElectronNET.API.Entities;
+
+namespace BelraVex.Atlas.BlazorViewer.Classes;
+
+public static class ElectronApp
+{
+  public static BrowserWindow MainWindow { get; private set; }
+  
+  public static async Task ConfigureElectron()
+  {
+    BrowserWindow window = await Electron.WindowManager.CreateWindowAsync(
+      new BrowserWindowOptions()
+      {
+        Width = 1200,
+        Height = 800,
+        Show = false,
+        
+        WebPreferences = new WebPreferences()
+        {
+          NodeIntegration = false,
+          ContextIsolation = true,
+          DevTools = false,
+        },
+      }, 
+      "http://localhost");
+
+    MainWindow = window;
+
+    ConfigureWindowEvents();
+    
+    if (OperatingSystem.IsWindows() || OperatingSystem.IsLinux())
+      MainWindow.SetMenuBarVisibility(false);
+
+    await MainWindow.WebContents.LoadURLAsync("http://localhost:8001");
+  }
+
+  private static void ConfigureWindowEvents()
+  {
+    MainWindow.OnReadyToShow += OnReadyToShow;
+    Electron.App.BeforeQuit += OnBeforeQuit;
+  }
+
+  private static void OnReadyToShow() => MainWindow.Show();
+
+  private static Task OnBeforeQuit(QuitEventArgs _)
+  {
+    Electron.App.Quit();
+    return Task.CompletedTask;
+  }
+}

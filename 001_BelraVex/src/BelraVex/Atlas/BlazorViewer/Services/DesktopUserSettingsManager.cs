@@ -1,0 +1,74 @@
+#nullable enable
+
+using BelraVex.Atlas.AtlasUILibrary.Services;
+using BelraVex.Atlas.BlazorViewer.Classes;
+using BelraVex.Atlas.AtlasCoreLibrary;
+
+using static BelraVex.Atlas.AtlasUILibrary.Services.UserSettingsManagerBase<BelraVex.Atlas.BlazorViewer.Classes.DesktopUserSettings>;
+
+using Path = System.IO.Path;
+using File = System.IO.File;
+using Directory = System.IO.Directory;
+using Environment = System.Environment;
+
+using Newtonsoft.Json;
+using BelraVex.Atlas.AtlasUILibrary.Interfaces;
+
+namespace BelraVex.Atlas.BlazorViewer.Services;
+
+public class DesktopUserSettingsManager : UserSettingsManagerBase<DesktopUserSettings>, IDisposable
+{
+    public DesktopUserSettingsManager()
+    {
+        SettingsFilePath = AtlasUtils.NormalizePath(
+            Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                "EVBENOR-Studio LLC/Atlas",
+                "pvsviewer.json")
+        );
+    }
+    
+    protected override double SaveInterval => 100;
+
+    protected override Task<DesktopUserSettings?> LoadSettings()
+    {
+        if (File.Exists(SettingsFilePath))
+        {
+            try
+            {
+                var strings = File.ReadAllText(SettingsFilePath);
+
+                if (string.IsNullOrEmpty(strings) || strings.Equals("{}"))
+                    return Task.FromResult<DesktopUserSettings?>(null);
+
+                return Task.FromResult(JsonConvert.DeserializeObject<DesktopUserSettings>(strings));
+            }
+            catch { }
+        }
+
+        return Task.FromResult<DesktopUserSettings?>(null);
+    }
+
+    protected override Task SaveSettings()
+    {
+        try
+        {
+            var settingsText = ((IUserSettings)Settings).Serialize();
+
+            if (File.Exists(SettingsFilePath))
+                File.Delete(SettingsFilePath);
+            else
+                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFilePath)!);
+
+            File.WriteAllText(SettingsFilePath, settingsText);
+        }
+        catch { }
+
+        return Task.CompletedTask;
+    }
+
+    void IDisposable.Dispose()
+    {
+        base.Dispose();
+    }
+}

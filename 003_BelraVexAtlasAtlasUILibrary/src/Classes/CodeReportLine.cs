@@ -1,0 +1,3 @@
+namespace BelraVex.Atlas.AtlasUILibrary.Classes;
+
+public record CodeReportLine(string Content, bool Highlighted);

@@ -1,0 +1,23 @@
+using Microsoft.AspNetCore.Components;
+using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
+
+namespace BelraVex.Atlas.AtlasUILibrary.Components;
+
+public partial class ConfirmDialog : ComponentBase {
+  [CascadingParameter] IMudDialogInstance MudDialog { get; set; }
+  [Parameter] public string Text { get; set; }
+  [Parameter] public RenderFragment TextFragment { get; set; }
+  [Parameter] public string Title { get; set; }
+  [Parameter] public string OkButton { get; set; }
+  [Parameter] public string CloseButton { get; set; }
+  [Parameter] public bool HideCancelButton { get; set; }
+  [Parameter] public bool BackdropDisabled { get; set; }
+  [Parameter] public bool HighlightOkButton { get; set; }
+
+  bool HasTitle => !string.IsNullOrEmpty(Title);
+
+  void OnClickOk() {
+    MudDialog.Close();
+  }
+  [Inject] AtlasLocalizationProvider localizer { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace BelraVex.Atlas.AtlasUILibrary.Services
+{
+    public enum MigrationOption
+    {
+        NoMigrate = 0,
+        AskMigrate = 1,
+        AutoMigrate = 2
+    }
+}

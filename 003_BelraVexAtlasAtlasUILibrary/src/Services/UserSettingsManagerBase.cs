@@ -1,0 +1,69 @@
+using System;
+using System.Threading.Tasks;
+using System.Timers;
+using BelraVex.Atlas.AtlasUILibrary.Classes.Settings;
+using BelraVex.Atlas.AtlasUILibrary.Interfaces;
+
+namespace BelraVex.Atlas.AtlasUILibrary.Services;
+
+public abstract class UserSettingsManagerBase<TSettings> : IDisposable where TSettings : class, IUserSettings
+{
+    public TSettings Settings { get; protected set; }
+
+    protected virtual double SaveInterval => 3000;
+
+    protected readonly System.Timers.Timer _userSettingsSavingTimer;
+
+    public UserSettingsManagerBase()
+    {
+        _userSettingsSavingTimer = new System.Timers.Timer(SaveInterval);
+        _userSettingsSavingTimer.Elapsed += OnUserSettingsSaving;
+        _userSettingsSavingTimer.AutoReset = false;
+    }
+    
+    public async Task<bool> Init()
+    {
+        Settings = await LoadSettings();
+        
+        return true;
+    }
+
+    protected abstract Task<TSettings> LoadSettings();
+
+    protected abstract Task SaveSettings();
+
+    public void SaveUserSettings()
+    {
+        _userSettingsSavingTimer.Stop();
+        _userSettingsSavingTimer.Start();
+    }
+
+    public void SaveUserSettingsForce()
+    {
+        if (_userSettingsSavingTimer.Enabled)
+        {
+            OnUserSettingsSaving(this, EventArgs.Empty);
+        }
+    }
+
+    public async Task SaveUserSettingsForceAsync()
+    {
+        if (_userSettingsSavingTimer.Enabled)
+        {
+            _userSettingsSavingTimer.Stop();
+            await SaveSettings();
+        }
+    }
+
+    protected async void OnUserSettingsSaving(object sender, EventArgs a)
+    {
+        _userSettingsSavingTimer.Stop();
+        await SaveSettings();
+    }
+
+    public void Dispose()
+    {
+        _userSettingsSavingTimer.Elapsed -= OnUserSettingsSaving;
+        _userSettingsSavingTimer.Dispose();
+    }
+}

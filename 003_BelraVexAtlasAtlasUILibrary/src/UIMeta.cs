@@ -1,0 +1,6 @@
+namespace BelraVex.Atlas.AtlasUILibrary;
+
+public static class UIMeta
+{
+    public static bool IsDesktop { get; set; }
+}

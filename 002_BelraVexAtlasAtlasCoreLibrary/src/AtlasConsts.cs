@@ -26,7 +26,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         /// <summary>
         /// Обозначение корневого узла в виде дерева в коде предупреждения
         /// </summary>
-        public const string PVSTreeRootMarker = "|?|";
+        public const string SourceTreeRootMarker = "|?|";
 
         /// <summary>
         /// Проект по умолчанию

@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using BelraVex.Atlas.AtlasCoreLibrary.Attributes;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
-using BelraVex.Atlas.AtlasCoreLibrary.COMPASS.Classes;
-using BelraVex.Atlas.AtlasCoreLibrary.Repository.Sqlite.Entities;
 using BelraVex.Atlas.AtlasCoreLibrary.Services;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
 using BelraVex.PVSStudio.CommonTypes;
@@ -65,7 +63,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             return 0;
         }
 
-        public static string? NormalizePath(string? path) => path?.Replace('\\', '/');
+        public static string? NormalizePath(this string? path) => path?.Replace('\\', '/');
 
         public static string? GetRelativePath(string? relativeTo, string? path)
         {
@@ -127,7 +125,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             CultureTwoLettersIsSame(cultureInfo, AtlasConsts.ruCulture);
 
         public static string? ApplySourceTreeRootToPath(
-            string? filePath,
+            this string? filePath,
             string? sourceTreeRoot,
             bool hideMarker = false,
             string? basePath = null,
@@ -141,19 +139,19 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
                 if (!hideMarker && string.IsNullOrWhiteSpace(sourceTreeRoot))
                     return filePath;
 
-                return Path.Combine(sourceTreeRoot!, filePath.Replace(AtlasConsts.SourceTreeRootMarker, string.Empty).TrimStart('/', '\\'));
+                return Path.Combine(sourceTreeRoot ?? string.Empty, filePath.Replace(AtlasConsts.SourceTreeRootMarker, string.Empty).TrimStart('/', '\\'));
             }
 
             if (basePath != null)
                 filePath = GetRelativePath(basePath, filePath);
 
-            if (!IsAbsolutePath(filePath))
-                return Path.GetFullPath(Path.Combine(sourceTreeRoot!, filePath));
+            if (!IsAbsolutePath(filePath) && !string.IsNullOrEmpty(sourceTreeRoot))
+                return Path.GetFullPath(Path.Combine(sourceTreeRoot, filePath));
 
             return filePath;
         }
 
-        public static bool IsAbsolutePath(string path) =>
+        public static bool IsAbsolutePath(this string path) =>
             Path.IsPathRooted(path) || Path.IsPathFullyQualified(path) || (!_isWindows && IsWindowsAbsolutePath(path));
 
         public static bool IsWindowsAbsolutePath(string path)
@@ -241,8 +239,8 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
                         var isC = match.Groups[1].Value.ToString().Equals("C", StringComparison.OrdinalIgnoreCase);
 
                         currentAnalyzer = year == 2023
-                            ? isC ? WarningAnalyzerType.Misra2023C : WarningAnalyzerType.Misra2023Cpp
-                            : isC ? WarningAnalyzerType.MisraC : WarningAnalyzerType.MisraCpp;
+                            ? isC ? WarningAnalyzerType.MISRAC2023 : WarningAnalyzerType.MISRACpp2023
+                            : isC ? WarningAnalyzerType.MISRAC2012 : WarningAnalyzerType.MISRACpp2008;
 
                         break;
                     }
@@ -277,7 +275,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         {
             return Path.GetExtension(filePath) switch
             {
-                AtlasConsts.Extensions.JsonExt => new JsonReportReaderReaderSettings(() => textReader, new JsonSerializerSettings
+                AtlasConsts.PVSLogJsonExtension => new JsonReportReaderReaderSettings(() => textReader, new JsonSerializerSettings
                 {
                     ContractResolver = new AdvancedConditionalContractResolver(typeof(Warning), "AnalyzedSourceFiles", true),
                 }),
@@ -293,13 +291,13 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             IsPVSLogFile(filePath) || IsPVSMapFile(filePath) || IsPVSLogJsonFile(filePath) || IsExternalToolsReportFile(filePath);
 
         public static bool IsPVSLogFile(string filePath) => ".plog".Equals(Path.GetExtension(filePath));
-        public static bool IsSarifFile(string filePath) => AtlasConsts.Extensions.SarifExt.Equals(Path.GetExtension(filePath));
-        public static bool IsBinlogFile(string filePath) => AtlasConsts.Extensions.BinlogExt.Equals(Path.GetExtension(filePath));
+        public static bool IsSarifFile(string filePath) => AtlasConsts.SarifExtension.Equals(Path.GetExtension(filePath));
+        public static bool IsBinlogFile(string filePath) => AtlasConsts.BinlogExtension.Equals(Path.GetExtension(filePath));
         public static bool IsExternalToolsReportFile(string filePath) =>
             IsSarifFile(filePath) || IsBinlogFile(filePath);
         public static bool IsPVSMapFile(string filePath) =>
-            AtlasConsts.Extensions.PvsmapExt.Equals(Path.GetExtension(filePath));
-        public static bool IsPVSLogJsonFile(string filePath) => AtlasConsts.Extensions.JsonExt.Equals(Path.GetExtension(filePath)) &&
+            AtlasConsts.PVSMapExtension.Equals(Path.GetExtension(filePath));
+        public static bool IsPVSLogJsonFile(string filePath) => AtlasConsts.PVSLogJsonExtension.Equals(Path.GetExtension(filePath)) &&
             CheckKeywordsInFirstLines(filePath, "\"version\"", "\"warnings\"");
 
         private static bool CheckKeywordsInFirstLines(string filePath, params IEnumerable<string> keywords)
@@ -383,7 +381,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         public static string GetDbConnectionString(string filePath) =>
             $"Data Source={filePath};Pooling=false";
 
-        public static string? SerializeOrDefault(object? obj)
+        public static string? SerializeOrDefault(this object? obj)
         {
             try
             {
@@ -428,7 +426,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         /// <summary>
         /// Разбивает список на списки суммарно в заданное количество списков
         /// </summary>
-        public static List<List<T>> GetBatchesByTotalCount<T>(List<T> items, int totalBatchCount, int batchThreshold)
+        public static List<List<T>> GetBatchesByTotalCount<T>(this List<T> items, int totalBatchCount, int batchThreshold)
         {
             var actualTotalBatchCount = 1;
             var internalBatchCount = items.Count;
@@ -451,11 +449,11 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             return totalSlicedBatches;
         }
 
-        public static string GenerateSha1(string input) => GenerateSha1(System.Text.Encoding.ASCII.GetBytes(input));
+        public static string GenerateSha1(string input) => GenerateSha1(System.Text.Encoding.UTF8.GetBytes(input));
 
         public static string GenerateSha1(byte[] inputBytes) => Convert.ToHexString(SHA1.HashData(inputBytes));
 
-        public static string GenerateSha256(string input) => GenerateSha256(System.Text.Encoding.ASCII.GetBytes(input));
+        public static string GenerateSha256(string input) => GenerateSha256(System.Text.Encoding.UTF8.GetBytes(input));
 
         public static string GetPrimaryKeyHash(string message, string fileName, string code, uint codePrev, uint codeCurrent, uint codeNext)
         {
@@ -475,7 +473,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
 
         public static string GenerateSha256(byte[] inputBytes) => Convert.ToHexString(SHA256.HashData(inputBytes));
 
-        public static string GenerateMd5(string input) => GenerateMd5(System.Text.Encoding.ASCII.GetBytes(input));
+        public static string GenerateMd5(string input) => GenerateMd5(System.Text.Encoding.UTF8.GetBytes(input));
 
         public static string GenerateMd5(byte[] inputBytes) => Convert.ToHexString(MD5.HashData(inputBytes));
 

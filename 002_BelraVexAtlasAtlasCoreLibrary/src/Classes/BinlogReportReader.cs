@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Build.Logging.StructuredLogger;
+using Task = System.Threading.Tasks.Task;
 using BelraVex.Atlas.AtlasCommonLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
@@ -46,8 +47,8 @@ public class BinlogReportReader : ReportReaderBase<Warning>
 						Path.GetFileNameWithoutExtension(file)
 					]
 				};
-			warning.ChangeStatus(GetStatus(bitem));
-			warning.ChangeSeverity(GetSeverity(bitem));
+			warning.ChangeStatus(GetStatus(bitem), updateModifiers: false);
+			warning.ChangeSeverity(GetSeverity(bitem), updateModifiers: false);
 
 			warnings.Add(warning);
 		}
@@ -57,7 +58,7 @@ public class BinlogReportReader : ReportReaderBase<Warning>
 
 	protected override WarningSeverityType GetSeverity(Warning obj)
 	{
-		return WarningSeverityType.Medium;
+		return WarningSeverityType.Major;
 	}
 
 	protected override WarningStatusType GetStatus(Warning obj)

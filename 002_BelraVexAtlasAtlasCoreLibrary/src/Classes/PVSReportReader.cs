@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PvsReportsLibrary.AnalyzerReport.Enums;
 using PvsReportsLibrary.AnalyzerReport.Implementations;
 using PvsReportsLibrary.AnalyzerWarning.Enums;
 using PvsReportsLibrary.AnalyzerWarning.Interfaces;
@@ -80,9 +79,9 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 	{
 		return obj.Level switch
 		{
-			1 => WarningSeverityType.High,
-			2 => WarningSeverityType.Medium,
-			3 => WarningSeverityType.Low,
+			1 => WarningSeverityType.Critical,
+			2 => WarningSeverityType.Major,
+			3 => WarningSeverityType.Minor,
 			_ => WarningSeverityType.Info,
 		};
 	}
@@ -155,15 +154,15 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 		}
 
 		if (warning.CweId > 0)
-			atlasWarning.SASTValues.TryAdd(WarningAnalyzerType.PVS, [$"CWE-{warning.CweId}"]);
+			atlasWarning.SASTValues.TryAdd(WarningAnalyzerType.CWE, [$"CWE-{warning.CweId}"]);
 
 		foreach (var analyzerType in atlasWarning.SASTValues)
 		{
 			atlasWarning.ApplyAnalyzerType(analyzerType.Key);
 		}
 
-		atlasWarning.ChangeStatus(atlasWarning.Status);
-		atlasWarning.ChangeSeverity(GetSeverity(warning));
+		atlasWarning.ChangeStatus(atlasWarning.Status, updateModifiers: false);
+		atlasWarning.ChangeSeverity(GetSeverity(warning), updateModifiers: false);
 
 		return (atlasWarning, null);
 	}

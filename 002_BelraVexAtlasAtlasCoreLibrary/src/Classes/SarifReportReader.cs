@@ -48,7 +48,7 @@ public class SarifReportReader : ReportReaderBase<Result> {
 
         List<Result> results = [];
         foreach (Run run in sarifLog.Runs) {
-            foreach (Result result in run.Results) {
+            foreach (Result result in run.Results ?? []) {
                 // Each result keeps a link to its run so GetRules can later reach that run's
                 // driver rules.
                 result.Run = run;
@@ -61,7 +61,7 @@ public class SarifReportReader : ReportReaderBase<Result> {
     }
 
 
-    public override (List<AtlasWarning> Warnings, Dictionary<Result, List<string>> ErrorWarnings) MapAsAtlas(
+    public override (List<AtlasWarning> Warnings, Dictionary<Result, List<string>> Failed) MapAsAtlas(
         List<Result> data, string reportName) {
         List<AtlasWarning> warnings = [];
         Dictionary<Result, List<string>> errorWarnings = [];

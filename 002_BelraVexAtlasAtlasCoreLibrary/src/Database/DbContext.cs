@@ -21,7 +21,7 @@ public class DbContext : DataContext
 
     private DbContext(string connectionString)
         : base(new DataOptions()
-            .UseSQLiteMicrosoft(connectionString)
+            .UseSQLite(connectionString, SQLiteProvider.Microsoft)
             .UseMappingSchema(_mappingSchema))
     {
     }
@@ -31,11 +31,11 @@ public class DbContext : DataContext
         return new (connectionString);
     }
 
-    public static DbContext? Create(string filePath, bool checkFile = false)
+    public static DbContext? Create(string filePath, bool writeMode = false)
     {
         try
         {
-            if (checkFile && !File.Exists(filePath))
+            if (writeMode && !File.Exists(filePath))
                 throw new FileNotFoundException(filePath);
 
             var connectionString = AtlasUtils.GetDbConnectionString(filePath);
@@ -61,7 +61,7 @@ public class DbContext : DataContext
     public static DataConnection CreateDataConnection(string connectionString)
     {
         var dataOptions = new DataOptions()
-            .UseSQLiteMicrosoft(connectionString);
+            .UseSQLite(connectionString, SQLiteProvider.Microsoft);
         return new (dataOptions);
     }
 

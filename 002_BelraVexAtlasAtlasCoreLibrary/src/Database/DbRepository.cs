@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 
+using LinqToDB.Async;
 using LinqToDB;
 using LinqToDB.Data;
 using LinqToDB.Mapping;

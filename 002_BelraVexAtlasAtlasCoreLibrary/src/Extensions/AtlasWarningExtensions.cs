@@ -102,7 +102,8 @@ public static class AtlasWarningExtensions
 
     public static bool ChangeStatus(
         this AtlasWarning warning, WarningStatusType type,
-        string author, bool force = false, bool byqp = false)
+        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byqp = false,
+        bool updateRelations = true, bool updateModifiers = true)
     {
         var equals = warning.Status.Equals(type);
 
@@ -118,20 +119,23 @@ public static class AtlasWarningExtensions
             AddedByQualityProfile = byqp
         };
 
-        warning.Actions.Add(action);
-        warning.ActionsStateChanged = true;
+        if (updateRelations)
+            warning.Actions.Add(action);
+        warning.ActionsStateChanged |= updateModifiers;
 
         if (!equals)
         {
             warning.Status = type;
-            warning.State = EntityStateType.Changed;
+            if (updateModifiers)
+                warning.State = EntityStateType.Changed;
         }
 
         return true;
     }
 
     public static bool ChangeSeverity(this AtlasWarning warning, WarningSeverityType type,
-        string author, bool force = false, bool byqp = false)
+        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byqp = false,
+        bool updateRelations = true, bool updateModifiers = true)
     {
         var equals = warning.Severity.Equals(type);
 
@@ -147,13 +151,15 @@ public static class AtlasWarningExtensions
             AddedByQualityProfile = byqp
         };
 
-        warning.Actions.Add(action);
-        warning.ActionsStateChanged = true;
+        if (updateRelations)
+            warning.Actions.Add(action);
+        warning.ActionsStateChanged |= updateModifiers;
 
         if (!equals)
         {
             warning.Severity = type;
-            warning.State = EntityStateType.Changed;
+            if (updateModifiers)
+                warning.State = EntityStateType.Changed;
         }
 
         return true;
@@ -190,7 +196,8 @@ public static class AtlasWarningExtensions
         action.EditedBy = author;
         action.EditedAt = DateTime.UtcNow;
 
-        action.State = EntityStateType.Changed;
+        if (!action.State.Equals(EntityStateType.Added))
+            action.State = EntityStateType.Changed;
         warning.ActionsStateChanged = true;
 
         return true;
@@ -202,7 +209,7 @@ public static class AtlasWarningExtensions
         warning.ActionsStateChanged = true;
     }
 
-    public static void SetWarningsStateAfterSaving(IEnumerable<AtlasWarning> warnings)
+    public static void SetWarningsStateAfterSaving(this IEnumerable<AtlasWarning> warnings)
     {
         foreach (var warning in warnings)
         {

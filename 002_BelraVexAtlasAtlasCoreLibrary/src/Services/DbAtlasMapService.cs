@@ -13,6 +13,7 @@ using BelraVex.Atlas.AtlasCoreLibrary.Database;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces.Services;
+using BelraVex.Atlas.AtlasCoreLibrary.Types;
 
 namespace BelraVex.Atlas.AtlasCoreLibrary.Services;
 
@@ -256,7 +257,7 @@ public class DbAtlasMapService : IDbAtlasMapService
                 return err;
             }
 
-            err = await _warningActionAccess.InsertMany(context, token, from w in dbWarnings from a in w.Actions select a);
+            err = await _warningActionAccess.InsertMany(context, token, from w in dbWarnings from a in w.Actions where !a.State.Equals(EntityStateType.Deleted) select a);
             if (err is not null)
             {
                 return err;
@@ -310,7 +311,7 @@ public class DbAtlasMapService : IDbAtlasMapService
         foreach (var node in nodes)
         {
             // Ignore files
-            if (!node.Expandable && checkPVSExtensions && AtlasUtils.IsPossiblyPVSReportFileExtension(node.Value))
+            if (!node.Expandable && checkPVSExtensions && AtlasUtils.IsReportFile(node.Value))
             {
                 continue;
             }

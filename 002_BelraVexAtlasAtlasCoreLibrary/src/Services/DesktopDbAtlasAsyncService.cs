@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LinqToDB;
+using LinqToDB.Async;
 using LinqToDB.Data;
 using BelraVex.Atlas.AtlasCommonLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
@@ -11,7 +12,6 @@ using BelraVex.Atlas.AtlasCoreLibrary.Database;
 using BelraVex.Atlas.AtlasCoreLibrary.Database.Entities;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces.Services;
-using BelraVex.Atlas.AtlasCoreLibrary.Settings;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
 
 namespace BelraVex.Atlas.AtlasCoreLibrary.Services;
@@ -66,8 +66,8 @@ public class DesktopDbAtlasAsyncService : IDbAtlasMapAsyncService
                 ex = await AtlasCoreCommandExtensions.HandleCommand(async () =>
                 {
                     await using var tempTable = await context.CreateTempTableAsync(tempActions);
-                    await tempTable
-                        .InnerJoin(context.GetTable<WarningCommentAction>(),
+                    await context.GetTable<WarningCommentAction>()
+                        .InnerJoin(tempTable,
                             (dest, src) => dest.Id == src.Id,
                             (dest, src) => new
                             {
@@ -92,9 +92,9 @@ public class DesktopDbAtlasAsyncService : IDbAtlasMapAsyncService
             return await AtlasCoreCommandExtensions.HandleCommand(async () =>
             {
                 await using var tempTable = await context.CreateTempTableAsync(tempWarnings);
-                await tempTable
-                    .InnerJoin(context.GetTable<AtlasDbWarning>(),
-                        (dest, src) => dest.IdKey == src.IdKey,
+                await context.GetTable<AtlasDbWarning>()
+                    .InnerJoin(tempTable,
+                        (dest, src) => dest.IdKey == src.DbIdKey,
                         (dest, src) => new
                         {
                             Dest = dest, Source = src
@@ -120,15 +120,15 @@ public class DesktopDbAtlasAsyncService : IDbAtlasMapAsyncService
             {
                 await using var tempTable = await context.CreateTempTableAsync(warningsList
                     .Select(w => new { w.DbIdKey, w.AnalyzerTypes, SASTValues = w.SASTValues.SerializeOrDefault() }));
-                await tempTable
-                    .InnerJoin(context.GetTable<AtlasDbWarning>(),
-                        (dest, src) => dest.IdKey == src.IdKey,
+                await context.GetTable<AtlasDbWarning>()
+                    .InnerJoin(tempTable,
+                        (dest, src) => dest.IdKey == src.DbIdKey,
                         (dest, src) => new
                         {
                             Dest = dest, Source = src
                         })
-                    .Set(b => b.Dest.AnalyzerType, b => b.Source.AnalyzerTypes)
-                    .Set(b => b.Dest.SASTValues, b => b.Source.SASTValues)
+                    .Set(b => b.Dest.AnalyzerTypes, b => b.Source.AnalyzerTypes)
+                    .Set(b => b.Dest.SAST, b => b.Source.SASTValues)
                     .UpdateAsync(token);
             });
         });
@@ -181,7 +181,7 @@ public class DesktopDbAtlasAsyncService : IDbAtlasMapAsyncService
             .ToDictionary(g => g.Key, g => g.ToList())), null);
     }
 
-    public async Task<(AtlasDbWarningDto?, Exception? exception)> LoadActualWarning(DbContext context, string guidId,
+    public async Task<(AtlasDbWarningDto? warning, Exception? e)> LoadActualWarning(DbContext context, string guidId,
         CancellationToken token = default)
     {
         var (warning, ex) = await AtlasCoreCommandExtensions.HandleCommand(async () =>

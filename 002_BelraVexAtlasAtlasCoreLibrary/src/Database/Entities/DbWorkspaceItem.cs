@@ -1,5 +1,4 @@
 using LinqToDB.Mapping;
-using BelraVex.Atlas.AtlasCommonLibrary.Exceptions;
 using BelraVex.Atlas.AtlasCoreLibrary.Database.Entities;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces;
 
@@ -67,5 +66,16 @@ public class DbWorkspaceItem : IDbIdEntity
     /// </summary>
     public DbWorkspaceItem()
     {
+    }
+
+    /// <summary>
+    /// Converts this item and its children into workspace tree items, keeping the stored relative path as the value.
+    /// </summary>
+    public T ToFileSystemNode<T>() where T : class, IWorkspaceItem
+    {
+        var node = (T)T.Create(Value!, Expandable);
+        node.DbId = Id;
+        node.ChildrenList = IWorkspaceItem.Sort(Children.Select(c => c.ToFileSystemNode<T>()));
+        return node;
     }
 }

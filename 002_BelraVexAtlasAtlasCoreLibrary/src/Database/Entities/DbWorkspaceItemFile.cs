@@ -1,5 +1,4 @@
 using LinqToDB.Mapping;
-using BelraVex.Atlas.AtlasCommonLibrary.Exceptions;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces;
 
 namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Entities;

@@ -1,3 +1,4 @@
+using LinqToDB.Async;
 using LinqToDB;
 using LinqToDB.Data;
 using LinqToDB.Mapping;

@@ -1,4 +1,5 @@
 using LinqToDB;
+using LinqToDB.Async;
 using LinqToDB.Data;
 using LinqToDB.Linq;
 using LinqToDB.Mapping;
@@ -7,6 +8,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Migrations
 {
@@ -64,6 +66,55 @@ namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Migrations
 			GOST = 2048,
 			CERT = 4096,
 		}
+
+		public override async Task Migrate(DataConnectionTransaction transaction)
+		{
+			var connection = transaction.DataConnection;
+			var autosarWarnings = connection.GetTable<WarningDto>().Where(w => (w.AnalyzerTypes & AUTOSARAnalyzerTypeFlagValue) != 0);
+			if (await autosarWarnings.CountAsync() > 0)
+			{
+				await autosarWarnings.DeleteAsync();
+				await connection.SetCommand("DELETE FROM warning_actions WHERE warning NOT IN (SELECT id FROM warnings);").ExecuteAsync();
+				warningsWasDeleted = true;
+			}
+
+			foreach (var warning in await connection.GetTable<WarningDto>().ToListAsync())
+			{
+				var analyzerTypes = GetActiveFlags((OldWarningAnalyzerType)warning.AnalyzerTypes)
+					.Select(ToNewAnalyzerType).Where(t => t != null).Aggregate(0, (types, t) => types | (int)t!);
+
+				string? sast = null;
+				if (!string.IsNullOrEmpty(warning.Sast))
+				{
+					var newSast = new Dictionary<string, List<string>>();
+					foreach (var (key, values) in JsonConvert.DeserializeObject<Dictionary<string, List<string>>>(warning.Sast) ?? [])
+					{
+						var parsed = int.TryParse(key, out var number)
+							? TryParseToEnum(number, out var old)
+							: Enum.TryParse(key, out old);
+						if (parsed && ToNewAnalyzerType(old) is { } newType)
+							newSast[newType.ToString()] = values;
+					}
+					sast = JsonConvert.SerializeObject(newSast);
+				}
+
+				await connection.GetTable<WarningDto>().Where(w => w.Id == warning.Id)
+					.Set(w => w.AnalyzerTypes, analyzerTypes)
+					.Set(w => w.Sast, sast)
+					.UpdateAsync();
+			}
+		}
+
+		/// <summary>
+		/// AUTOSAR has no counterpart; the old MISRA flags are the MISRA C 2012 and MISRA C++ 2008 ones; the rest keep their names.
+		/// </summary>
+		private static NewWarningAnalyzerType? ToNewAnalyzerType(OldWarningAnalyzerType old) => old switch
+		{
+			OldWarningAnalyzerType.AUTOSAR => null,
+			OldWarningAnalyzerType.MISRAC => NewWarningAnalyzerType.MISRAC2012,
+			OldWarningAnalyzerType.MISRACpp => NewWarningAnalyzerType.MISRACpp2008,
+			_ => Enum.Parse<NewWarningAnalyzerType>(old.ToString())
+		};
 
 		//----- Helper functions to get list of 'OldWarningAnalyzerType' flags from integer value
 		// The 'value' contains list of flags, decomposes it into flag bits

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
+using LinqToDB.Async;
 using LinqToDB;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary.Database;

@@ -1,0 +1,6 @@
+namespace BelraVex.Atlas.AtlasCommonLibrary;
+
+public enum AppLanguageType {
+    En = 0,
+    Ru = 1
+}

@@ -2,7 +2,6 @@ using BelraVex.Atlas.AtlasCoreLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
 using BelraVex.Atlas.AtlasUILibrary.Extensions;
 using BelraVex.Atlas.AtlasUILibrary.Types;
-using Sarif;
 
 namespace BelraVex.Atlas.AtlasUILibrary;
 
@@ -59,21 +58,21 @@ public class UIConsts
 
     public static readonly WarningStatusType[] MarkupStatusOptions =
     {
-        WarningStatusType.Justified,
-        WarningStatusType.Suppressed,
-        WarningStatusType.Ignored,
-        WarningStatusType.NoBug
+        WarningStatusType.Confirmed,
+        WarningStatusType.Resolved,
+        WarningStatusType.FalsePositive,
+        WarningStatusType.Wontfix
     };
 
     public static readonly WarningStatusType[] ViewStatusOptions =
     {
-        WarningStatusType.Unknown,
-        WarningStatusType.Justified,
-        WarningStatusType.Suppressed,
-        WarningStatusType.Ignored,
-        WarningStatusType.NoBug,
-        WarningStatusType.Fixed,
-        WarningStatusType.ToBeFixed
+        WarningStatusType.Undefined,
+        WarningStatusType.Reopened,
+        WarningStatusType.Conflicted,
+        WarningStatusType.Confirmed,
+        WarningStatusType.Resolved,
+        WarningStatusType.FalsePositive,
+        WarningStatusType.Wontfix
     };
 
     public static readonly GridCategoryType?[] ViewCategoryOptions =

@@ -36,7 +36,7 @@ public static class WarningsReportTable
 
         builder.Append("<tr>");
         builder.Append("<td>");
-        builder.Append($"<a href=\"{UIUtils.GetPVSSiteDiagnosticDocsUrl(warning.Code, userContainer.Language)}\">{htmlEncoder.Encode(warning.Code)}</a>");
+        builder.Append($"<a href=\"{UIUtils.GetEVBENORSiteDiagnosticDocsUrl(warning.Code, userContainer.Language)}\">{htmlEncoder.Encode(warning.Code)}</a>");
         builder.Append($"<span> {htmlEncoder.Encode(warning.Message)}</span>");
         builder.Append("</td>");
         builder.Append($"<td rowspan=\"2\" class=\"warning-status-cell\">{localizer.GetLocalizedWarningStatusType(warning.Status)}</td>");

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using MudBlazor;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
 
 namespace BelraVex.Atlas.AtlasUILibrary.Components;

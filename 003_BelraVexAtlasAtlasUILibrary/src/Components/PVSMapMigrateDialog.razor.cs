@@ -45,7 +45,7 @@ public partial class PVSMapMigrateDialog : ComponentBase
     {
         builder.OpenElement(12, "b");
         builder.AddAttribute(13, "class", "highlighted-text-primary");
-        builder.AddContent(14, this.localizer.PVS_Studio_Map);
+        builder.AddContent(14, this.localizer.EVBENOR_Studio_Map);
         builder.CloseElement();
         builder.AddContent(15, " ");
         builder.AddContent(16, this.localizer.Dialog_ApplyMigrations_p1);
@@ -54,6 +54,23 @@ public partial class PVSMapMigrateDialog : ComponentBase
         builder.AddContent(19, this.localizer.Dialog_ApplyMigrations_p2);
         builder.CloseElement();
         builder.AddContent(20, this.localizer.Dialog_ApplyMigrations_p3);
+    }
+
+    private void RenderDialogActions(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<MudButton>(22);
+        builder.AddComponentParameter(23, "Disabled", this.buttonsDisabled);
+        builder.AddComponentParameter(24, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => this.Dialog.Cancel()));
+        builder.AddAttribute(25, "ChildContent", new RenderFragment(this.RenderBackButtonText));
+        builder.CloseComponent();
+
+        builder.OpenComponent<MudButton>(27);
+        builder.AddComponentParameter(28, "Color", Color.Primary);
+        builder.AddComponentParameter(29, "Variant", Variant.Filled);
+        builder.AddComponentParameter(30, "Disabled", this.buttonsDisabled);
+        builder.AddComponentParameter(31, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, this.Submit));
+        builder.AddAttribute(33, "ChildContent", new RenderFragment(this.RenderContinueButtonText));
+        builder.CloseComponent();
     }
 
     private void RenderBackButtonText(RenderTreeBuilder builder)

@@ -22,7 +22,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components
 
         [Inject] private IServiceProvider serviceProvider { get; set; } = default!;
 
-        [Inject] private EVBENORMapManager evbenorMapManager { get; set; } = default!;
+        [Inject] private PVSMapManager evbenorMapManager { get; set; } = default!;
 
         [Inject] private AtlasLocalizationProvider localizer { get; set; } = default!;
 
@@ -118,7 +118,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components
             builder.AddMarkupContent(35, "\r\n            ");
 
             builder.OpenElement(36, "h2");
-            builder.AddContent(37, Path.GetFileName(ReportStateContainer.GetCurrentEVBENORReportDisplayValue()));
+            builder.AddContent(37, Path.GetFileName(ReportStateContainer.GetCurrentPVSReportDisplayValue()));
             builder.CloseElement();
             builder.AddMarkupContent(38, "\r\n            ");
 

@@ -39,5 +39,5 @@ public static class EnumAttributeExtensions
     /// </summary>
     /// <param name="mode"></param>
     /// <returns></returns>
-    public static bool HasWorkspace(this AppDataMode mode) => mode.Equals(AppDataMode.Workspace);
+    public static bool HasWorkspace(this AppDataMode mode) => mode.Equals(AppDataMode.WarningsWorkspace);
 }

@@ -9,19 +9,19 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services;
 
 public abstract class CSVReportCreatorBase : ICSVReportCreator
 {
-    protected readonly EVBENORMapManager _evbenorMapManager;
+    protected readonly PVSMapManager _evbenorMapManager;
     protected readonly AtlasLocalizationProvider _localizer;
 
     protected abstract Task SaveInternal(IReportStateContainer reportStateContainer, List<AtlasWarning> warnings, CommentsDictionary comments,
         string filePath, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token);
 
-    public CSVReportCreatorBase(AtlasLocalizationProvider localizer, EVBENORMapManager evbenorMapManager)
+    public CSVReportCreatorBase(AtlasLocalizationProvider localizer, PVSMapManager evbenorMapManager)
     {
         _localizer = localizer;
         _evbenorMapManager = evbenorMapManager;
     }
 
-    public async Task<(bool success, Exception e)> Create(IReportStateContainer reportStateContainer, IEnumerable<AtlasWarning> warningsRaw, string filePath,
+    public async Task<(bool result, Exception ex)> Create(IReportStateContainer reportStateContainer, IEnumerable<AtlasWarning> warningsRaw, string filePath,
         bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default)
     {   
         var warnings = warningsRaw.ToList();
@@ -82,7 +82,7 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
         row.Add(_localizer.GetLocalizedWarningSeverityType(warning.Severity));
         row.Add(string.Join(",", warning.Projects));
         row.Add(string.Join(",", warning.Positions.Select(p => $"{p.GetFileName()}:{p.LineNumber}")));
-        row.Add(string.Join(",", warning.Positions.Select(p => $"{p.GetNormalizedFilePath(reportStateContainer.GetCurrentSourceTreeRoot(), reportStateContainer.GetCurrentBasePath(), true, reportStateContainer.IsEVBENORMapLoaded)}:{p.LineNumber}")));
+        row.Add(string.Join(",", warning.Positions.Select(p => $"{p.GetNormalizedFilePath(reportStateContainer.GetCurrentSourceTreeRoot(), reportStateContainer.GetCurrentBasePath(), true, reportStateContainer.IsPVSMapLoaded)}:{p.LineNumber}")));
 
         if (warning.DbId != null && comments?.TryGetValue(warning.DbId, out var cmnts) == true)
         {

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
-using BelraVex.Atlas.AtlasCommonLibrary.Language.Interfaces.Services;
 using BelraVex.Atlas.AtlasCoreLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
@@ -66,7 +65,6 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
             try
             {
                 var appDataMode = reportStateContainer.AppDataMode;
-                if (!AtlasCoreLibrary.Types.AppDataMode.DiagnosticCatalog.Equals(appDataMode))
                 {
                     var sourceCodedfiles = warnings.Where(w => !w.Reflection && w.Positions.Count > 0).GroupBy(w => w.FilePath);
 

@@ -49,11 +49,11 @@ public class PVSMapManager
             throw new ArgumentException(mode.ToString());
 
         if (!UIUtils.DeleteFileIfExists(filePath))
-            return new AtlasError(string.Format(_localizer.Saving_CantDeleteFile, _localizer.PVS_Studio_Map));
+            return new AtlasError(string.Format(_localizer.Saving_CantDeleteFile, _localizer.EVBENOR_Studio_Map));
 
         await using var context = DbContext.Create(filePath, writeMode: false);
         if (context is null)
-            return new AtlasError(string.Format(_localizer.PVSMap_Saving_DbCannotInitialized, _localizer.PVS_Studio_Map));
+            return new AtlasError(string.Format(_localizer.EVBENORMap_Saving_DbCannotInitialized, _localizer.EVBENOR_Studio_Map));
 
         await using var transaction = await context.BeginTransactionAsync();
 
@@ -70,9 +70,9 @@ public class PVSMapManager
                 return exception;
         }
 
-        if (mode != AppDataMode.Report && workspaceItems is not null)
+        if (mode != AppDataMode.WarningsOnly && workspaceItems is not null)
         {
-            exception = await _dbAtlasMapService.SaveWorkspace(context, workspaceItems, workspaceRootPath: workspaceRootPath, saveJustSelected: true, token);
+            exception = await _dbAtlasMapService.SaveWorkspace(context, workspaceItems, workspaceRootPath, true, token);
             if (exception is not null)
                 return exception;
         }
@@ -95,7 +95,7 @@ public class PVSMapManager
         if (warningManager.Warnings is not null)
             warningManager.Warnings.SetWarningsStateAfterSaving();
 
-        _snackbar.AddSuccessSnack(string.Format(_localizer.PVSMap_Saving_Snack_Successful, _localizer.PVS_Studio_Map));
+        _snackbar.AddSuccessSnack(string.Format(_localizer.EVBENORMap_Saving_Snack_Successful, _localizer.EVBENOR_Studio_Map));
 
         return null;
     }
@@ -106,7 +106,7 @@ public class PVSMapManager
         string reportDisplayName = "", LoadingCircleParameters? loadingParameters = null, CancellationToken token = default)
     {
         if (!File.Exists(filePath))
-            return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_FileNotFound, _localizer.PVS_Studio_Map)));
+            return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_FileNotFound, _localizer.EVBENOR_Studio_Map)));
 
         #region migrations
 
@@ -115,18 +115,18 @@ public class PVSMapManager
             var (dbSchemaVersion, pendingMigrations) = await _migrator.GetPendingMigrations(filePath);
 
             if (dbSchemaVersion > 6) // Версия базы данных отчёта новее, чем поддерживает Atlas.
-                return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_ApplyMigrationsError_NewestVersion, _localizer.PVS_Studio_Map)));
+                return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_ApplyMigrationsError_NewestVersion, _localizer.EVBENOR_Studio_Map)));
 
             if (pendingMigrations.Count > 0) // Требуется миграция
             {
                 if (migrationOption.Equals(MigrationOption.AutoMigrate))
                 {
                     var loadingTextBuf = loadingParameters?.Text;
-                    loadingParameters?.ChangeText(string.Format(_localizer.PVSMap_Migration_ActionInfo, _localizer.PVS_Studio_Map));
+                    loadingParameters?.ChangeText(string.Format(_localizer.EVBENORMap_Migration_ActionInfo, _localizer.EVBENOR_Studio_Map));
                     loadingParameters?.DisableCancelButton();
 
                     if (await _migrator.ApplyPendingMigrations(filePath, pendingMigrations) != null)
-                        return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_ApplyMigrationsError, _localizer.PVS_Studio_Map)));
+                        return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_ApplyMigrationsError, _localizer.EVBENOR_Studio_Map)));
 
                     loadingParameters?.EnableCancelButton();
                     loadingParameters?.ChangeText(loadingTextBuf);
@@ -141,7 +141,7 @@ public class PVSMapManager
                     if (dialogResult.Canceled || dialogResult.Data is not bool dialogApplyErrors)
                         return (false, null);
                     if (!dialogApplyErrors)
-                        return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_ApplyMigrationsError, _localizer.PVS_Studio_Map)));
+                        return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_ApplyMigrationsError, _localizer.EVBENOR_Studio_Map)));
                 }
             }
         }
@@ -149,7 +149,7 @@ public class PVSMapManager
 
         await using var context = DbContext.Create(filePath, writeMode: true);
         if (context is null)
-            return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_DbCannotInitialized, _localizer.PVS_Studio_Map)));
+            return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_DbCannotInitialized, _localizer.EVBENOR_Studio_Map)));
 
         Exception? exception;
 
@@ -157,16 +157,16 @@ public class PVSMapManager
         if (exception != null)
             return (false, exception);
         if (appDataMeta is null)
-            return (false, new AtlasError(string.Format(_localizer.PVSMap_Loading_DbCannotInitialized, _localizer.PVS_Studio_Map)));
+            return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_DbCannotInitialized, _localizer.EVBENOR_Studio_Map)));
 
 
-        (var warnings, exception) = await _dbAtlasMapAsyncService.LoadWarningsAsync(context, writeMode: false, token);
+        (var warnings, exception) = await _dbAtlasMapAsyncService.LoadWarningsAsync(context, loadActions: false, token);
 
         if (exception != null)
             return (false, exception);
 
         List<WorkspaceViewItem>? newWorkspaceItems = null;
-        if (appDataMeta.Mode != AppDataMode.Report)
+        if (appDataMeta.Mode != AppDataMode.WarningsOnly)
         {
             (newWorkspaceItems, exception) = await _dbAtlasMapService.LoadWorkspace<WorkspaceViewItem>(context, token);
             if (exception != null)
@@ -191,7 +191,7 @@ public class PVSMapManager
             FilterWarningID = filterWarningID
         });
 
-        _snackbar.AddSuccessSnack(string.Format(_localizer.PVSMap_Loading_Snack_Successful, _localizer.PVS_Studio_Map));
+        _snackbar.AddSuccessSnack(string.Format(_localizer.EVBENORMap_Loading_Snack_Successful, _localizer.EVBENOR_Studio_Map));
 
         return (true, null);
     }
@@ -207,11 +207,11 @@ public class PVSMapManager
 
         string pathBuf = reportStateContainer.PVSReportFilePath;
         if (!File.Exists(pathBuf))
-            return new AtlasError(string.Format(_localizer.PVSMap_Updating_FileNotFound, _localizer.PVS_Studio_Map));
+            return new AtlasError(string.Format(_localizer.EVBENORMap_Updating_FileNotFound, _localizer.EVBENOR_Studio_Map));
 
         await using var context = DbContext.Create(pathBuf, writeMode: false);
         if (context is null)
-            return new AtlasError(string.Format(_localizer.PVSMap_Updating_DbCannotInitialized, _localizer.PVS_Studio_Map));
+            return new AtlasError(string.Format(_localizer.EVBENORMap_Updating_DbCannotInitialized, _localizer.EVBENOR_Studio_Map));
 
         await using var transaction = await context.BeginTransactionAsync();
 
@@ -232,7 +232,7 @@ public class PVSMapManager
     {
         await using var context = DbContext.Create(reportStateContainer.PVSReportFilePath, writeMode: true);
         if (context is null)
-            return new AtlasError(string.Format(_localizer.PVSMap_Loading_DbCannotInitialized, _localizer.PVS_Studio_Map));
+            return new AtlasError(string.Format(_localizer.EVBENORMap_Loading_DbCannotInitialized, _localizer.EVBENOR_Studio_Map));
 
         (AtlasDbWarningDto? warningDto, Exception? exception) = await _dbAtlasMapAsyncService.LoadActualWarning(context, warning.DbId, token);
         if (exception is not null)
@@ -256,7 +256,7 @@ public class PVSMapManager
         {
             using var context = DbContext.Create(reportStateContainer.PVSReportFilePath, writeMode: true);
             if (context is null)
-                return (new(), new AtlasError(string.Format(_localizer.PVSMap_Saving_DbCannotInitialized, reason)));
+                return (new(), new AtlasError(string.Format(_localizer.EVBENORMap_Saving_DbCannotInitialized, reason)));
 
             return await _dbAtlasMapAsyncService.LoadActualComments(context, warnings.Select(w => w.DbId), token);
         }
@@ -281,7 +281,7 @@ public class PVSMapManager
                         return (workspaceItemFile.Content, null);
                 }
             }
-            return ((byte[]?)null, new AtlasError(string.Format(_localizer.PVSMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.PVS_Studio_Map)));
+            return ((byte[]?)null, new AtlasError(string.Format(_localizer.EVBENORMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.EVBENOR_Studio_Map)));
         }
 
         var bytes = await _osProvider.ReadFileBytes(filePath, token);
@@ -312,10 +312,10 @@ public class PVSMapManager
                     }
                 }
             }
-            return (null, new AtlasError(string.Format(_localizer.PVSMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.PVS_Studio_Map)));
+            return (null, new AtlasError(string.Format(_localizer.EVBENORMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.EVBENOR_Studio_Map)));
         }
 
-        var lines = await _osProvider.ReadFileToLine(filePath, lastLine: endLine, token);
+        var lines = await _osProvider.ReadFileToLine(filePath, endLine: endLine, token);
         return (lines, null);
     }
 }

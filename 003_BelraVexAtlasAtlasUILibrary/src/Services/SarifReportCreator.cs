@@ -186,7 +186,7 @@ public class SarifReportCreator
                 Driver = new ToolComponent
                 {
                     Name = "PVS-Studio",
-                    InformationUri = new Uri(UIUtils.GetPVSSiteUrl(_userContainer.Language))
+                    InformationUri = new Uri(UIUtils.GetEVBENORSiteUrl(_userContainer.Language))
                 }
             },
             Results = []

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Timers;
-using BelraVex.Atlas.AtlasUILibrary.Classes.Settings;
 using BelraVex.Atlas.AtlasUILibrary.Interfaces;
 
 namespace BelraVex.Atlas.AtlasUILibrary.Services;

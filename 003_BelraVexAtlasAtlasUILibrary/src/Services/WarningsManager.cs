@@ -12,7 +12,7 @@ public class WarningsManager
 
     public List<AtlasWarning> Warnings { get; set; }
 
-    public bool WarningsHasChanges => Warnings?.Any(r => r.ActionsStateChanged || !r.State.Equals(AtlasCoreLibrary.Types.EntityStateType.None)) ?? false;
+    public bool WarningsHasChanges => Warnings?.Any(r => r.ActionsStateChanged || !r.State.Equals(AtlasCoreLibrary.Types.EntityStateType.Unchanged)) ?? false;
 
     public EventHandler WarningsSaved { get; set; }
 

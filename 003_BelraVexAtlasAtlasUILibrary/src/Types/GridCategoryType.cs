@@ -41,9 +41,9 @@ public enum GridCategoryType
     [WarningAnalyzer(WarningAnalyzerType.MISRACpp2023)]
     MISRACpp2023 = 11,
 
-    [WarningAnalyzer(WarningAnalyzerType.Custom)]
+    [WarningAnalyzer(WarningAnalyzerType.CustomerSpecific)]
     Custom = 12,
 
-    [WarningAnalyzer(WarningAnalyzerType.Fail)]
+    [WarningAnalyzer(WarningAnalyzerType.Unknown)]
     Fails = 13
 }

@@ -173,7 +173,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 			{
 				if (context == null)
 				{
-					throw new AtlasError(string.Format(localizer.PVSMap_Loading_DbCannotInitialized, localizer.PVS_Studio_Map));
+					throw new AtlasError(string.Format(localizer.EVBENORMap_Loading_DbCannotInitialized, localizer.EVBENOR_Studio_Map));
 				}
 
 				var (list, totalCount, ex) = await dbAtlasAsyncService.LoadActionsPage(context, _rowsPerPage, currentPage, searchString, GetWhereQuery);

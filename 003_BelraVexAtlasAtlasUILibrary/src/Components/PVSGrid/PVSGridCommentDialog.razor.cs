@@ -96,6 +96,31 @@ public class PVSGridCommentDialog : ComponentBase
 
     private void OnClickSubmit() => MudDialog.Close((fitWarnings, status, comment));
 
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<MudDialog>(0);
+        builder.AddComponentParameter(1, "Class", "wide-dialog");
+        builder.AddAttribute(2, "DialogContent", (RenderFragment)RenderDialogContent);
+        builder.AddAttribute(3, "DialogActions", (RenderFragment)RenderDialogActions);
+        builder.CloseComponent();
+    }
+
+    private void RenderDialogActions(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<MudButton>(55);
+        builder.AddComponentParameter(56, "OnClick", EventCallback.Factory.Create(this, () => MudDialog.Cancel()));
+        builder.AddAttribute(58, "ChildContent", (RenderFragment)RenderCancelText);
+        builder.CloseComponent();
+
+        builder.OpenComponent<MudButton>(60);
+        builder.AddComponentParameter(61, "Color", Color.Primary);
+        builder.AddComponentParameter(62, "Variant", Variant.Filled);
+        builder.AddComponentParameter(63, "Disabled", loading);
+        builder.AddComponentParameter(64, "OnClick", EventCallback.Factory.Create(this, OnClickSubmit));
+        builder.AddAttribute(66, "ChildContent", (RenderFragment)RenderSubmitText);
+        builder.CloseComponent();
+    }
+
     private void RenderDialogContent(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudStack>(5);

@@ -180,13 +180,13 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
         builder.OpenElement(4, "tr");
         builder.AddAttribute(5, "class", "statistics-header-row");
         BuildHeaderCell(builder, null, cssClass: "group-starting group-ending");
-        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.New));
+        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Undefined));
         BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Reopened));
-        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Suspicious), cssClass: "group-ending");
+        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Conflicted), cssClass: "group-ending");
         BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Confirmed), cssClass: "group-ending");
-        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Fixed));
-        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.FalseAlarm));
-        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Ignored), cssClass: "group-ending");
+        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Resolved));
+        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.FalsePositive));
+        BuildHeaderCell(builder, localizer.GetLocalizedWarningStatusType(WarningStatusType.Wontfix), cssClass: "group-ending");
         BuildHeaderCell(builder, localizer.StatisticsTab_TableHeader_MarkedUp);
         BuildHeaderCell(builder, localizer.StatisticsTab_TableHeader_Processed, cssClass: "group-ending");
         BuildHeaderCell(builder, null, cssClass: "group-ending");
@@ -202,13 +202,13 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
                 (RenderFragment)(cellBuilder => cellBuilder.AddContent(0, localizer.GetLocalizedWarningCategoryType(pair.Key))));
             builder.CloseComponent();
 
-            BuildCountCell(builder, pair.Key, WarningStatusType.New, true, "text-align-center");
+            BuildCountCell(builder, pair.Key, WarningStatusType.Undefined, true, "text-align-center");
             BuildCountCell(builder, pair.Key, WarningStatusType.Reopened, true, "text-align-center");
-            BuildCountCell(builder, pair.Key, WarningStatusType.Suspicious, true, "text-align-center group-ending");
+            BuildCountCell(builder, pair.Key, WarningStatusType.Conflicted, true, "text-align-center group-ending");
             BuildCountCell(builder, pair.Key, WarningStatusType.Confirmed, true, "text-align-center group-ending");
-            BuildCountCell(builder, pair.Key, WarningStatusType.Fixed, false, "text-align-center");
-            BuildCountCell(builder, pair.Key, WarningStatusType.FalseAlarm, false, "text-align-center");
-            BuildCountCell(builder, pair.Key, WarningStatusType.Ignored, false, "text-align-center group-ending");
+            BuildCountCell(builder, pair.Key, WarningStatusType.Resolved, false, "text-align-center");
+            BuildCountCell(builder, pair.Key, WarningStatusType.FalsePositive, false, "text-align-center");
+            BuildCountCell(builder, pair.Key, WarningStatusType.Wontfix, false, "text-align-center group-ending");
 
             BuildPercentCell(builder, Math.Round(pair.Value.GetMarkedUpPercent(), 1), "text-align-center");
             BuildPercentCell(builder, Math.Round(pair.Value.GetProcessedPercent(), 1), "text-align-center group-ending");

@@ -228,7 +228,7 @@ public interface IReportStateContainer : IDisposable
     /// <summary>
     ///     Проверить, открыт ли лог
     /// </summary>
-    public bool IsPVSMapLoaded => !AppDataMode.Equals(AppDataMode.Map);
+    public bool IsPVSMapLoaded => !AppDataMode.Equals(AppDataMode.None);
 
     /// <summary>
     ///     Проверить, загружен ли PVS Лог

@@ -659,7 +659,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services.Localization
         {
             return type switch
             {
-                AppThemeType.Auto => _localizer.Localize("SettingsTab_Theme_SystemPreference"),
+                AppThemeType.System => _localizer.Localize("SettingsTab_Theme_SystemPreference"),
                 AppThemeType.Light => _localizer.Localize("SettingsTab_Theme_Light"),
                 AppThemeType.Dark => _localizer.Localize("SettingsTab_Theme_Dark"),
                 _ => string.Empty,

@@ -80,7 +80,7 @@ public static class Startup
         services.AddScoped<AtlasDialogService>();
 
         services.TryAdd(ServiceDescriptor.Transient(typeof(IDbRepository<>), typeof(DbRepository<>)));
-        services.AddTransient<EVBENORMapManager>();
+        services.AddTransient<PVSMapManager>();
         services.AddTransient<ICSVReportCreator, DesktopCSVReportCreator>();
         services.AddTransient<IDbAtlasMapService, DbAtlasMapService>();
         services.AddTransient<IDbAtlasMapAsyncService, DesktopDbAtlasAsyncService>();

@@ -59,6 +59,24 @@ public partial class WarningCommentDialog : ComponentBase
         builder.CloseComponent();
     }
 
+    private void RenderActionButtons(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<MudButton>(25);
+        builder.AddComponentParameter(26, "OnClick", EventCallback.Factory.Create(this, () => Dialog!.Cancel()));
+        builder.AddAttribute(28, "ChildContent", (RenderFragment)RenderCloseText);
+        builder.CloseComponent();
+
+        if (Editable)
+        {
+            builder.OpenComponent<MudButton>(30);
+            builder.AddComponentParameter(31, "Color", Color.Primary);
+            builder.AddComponentParameter(32, "Variant", Variant.Filled);
+            builder.AddComponentParameter(33, "OnClick", EventCallback.Factory.Create(this, Submit));
+            builder.AddAttribute(36, "ChildContent", (RenderFragment)RenderSaveText);
+            builder.CloseComponent();
+        }
+    }
+
     private void RenderCloseText(RenderTreeBuilder builder)
     {
         builder.AddContent(29, localizer.Button_Close);

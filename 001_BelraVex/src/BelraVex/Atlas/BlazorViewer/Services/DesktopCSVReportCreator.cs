@@ -10,7 +10,7 @@ namespace BelraVex.Atlas.BlazorViewer.Services;
 /// Класс, реализующий функционал создания отчета в формате CSV.
 /// </summary>
 public class DesktopCSVReportCreator(
-    EVBENORMapManager evbenorMapManager,
+    PVSMapManager evbenorMapManager,
     AtlasLocalizationProvider localizer) : CSVReportCreatorBase(localizer, evbenorMapManager)
 {
     /// <inheritdoc />

@@ -31,7 +31,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 		private IOSInteractiveProvider osInteractiveProvider { get; set; } = null!;
 
 		[Inject]
-		private EVBENORMapManager evbenorMapManager { get; set; } = null!;
+		private PVSMapManager evbenorMapManager { get; set; } = null!;
 
 		[Inject]
 		private AtlasDialogService dialogService { get; set; } = null!;

@@ -23,7 +23,7 @@ public class MainContainer : ComponentBase
     [Inject] private AtlasLocalizationProvider localizer { get; set; } = null!;
     [Inject] private IViewerUserContainer viewerUserContainer { get; set; } = null!;
     [Inject] private IScopeAppService scopeAppService { get; set; } = null!;
-    [Inject] private EVBENORMapManager evbenorMapManager { get; set; } = null!;
+    [Inject] private PVSMapManager evbenorMapManager { get; set; } = null!;
     [Inject] private AtlasDialogService dialogService { get; set; } = null!;
     [Inject] private AtlasSnackbar snackbar { get; set; } = null!;
 

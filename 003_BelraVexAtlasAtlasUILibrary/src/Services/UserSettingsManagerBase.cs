@@ -9,6 +9,8 @@ public abstract class UserSettingsManagerBase<TSettings> : IDisposable where TSe
 {
     public TSettings Settings { get; protected set; }
 
+    public string SettingsFilePath { get; protected set; }
+
     protected virtual double SaveInterval => 3000;
 
     protected readonly System.Timers.Timer _userSettingsSavingTimer;
@@ -23,8 +25,10 @@ public abstract class UserSettingsManagerBase<TSettings> : IDisposable where TSe
     public async Task<bool> Init()
     {
         Settings = await LoadSettings();
-        
-        return true;
+        var read = Settings is not null || !File.Exists(SettingsFilePath);
+        Settings ??= (TSettings)TSettings.Create();
+
+        return read;
     }
 
     protected abstract Task<TSettings> LoadSettings();

@@ -1,27 +1,19 @@
 using BelraVex.Atlas.AtlasCoreLibrary.Database;
-using BelraVex.Atlas.AtlasCoreLibrary.DTOs.Atlas;
-using BelraVex.Atlas.AtlasCoreLibrary.Exceptions;
-using BelraVex.Atlas.AtlasCoreLibrary.Helpers;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces;
 using BelraVex.Atlas.AtlasCoreLibrary.Interfaces.Services;
-using BelraVex.Atlas.AtlasCoreLibrary.Models.Atlas;
 using BelraVex.Atlas.AtlasCoreLibrary.Services;
 using BelraVex.Atlas.AtlasUILibrary;
 using BelraVex.Atlas.AtlasUILibrary.Interfaces.Services;
 using BelraVex.Atlas.AtlasUILibrary.Services;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
 using BelraVex.Atlas.BlazorViewer.Classes;
-using BelraVex.Atlas.BlazorViewer.Database;
-using BelraVex.Atlas.BlazorViewer.Helpers.Services;
 using BelraVex.Atlas.BlazorViewer.Interfaces.Services;
 using BelraVex.Atlas.BlazorViewer.Layout.General;
 using BelraVex.Atlas.BlazorViewer.Services;
 using BelraVex.Atlas.BlazorViewer.Services.JS;
 using ElectronNET.API;
 using BelraVex.Atlas.AtlasUILibrary.Resources;
-using BelraVex.Atlas.BlazorViewer.ViewModels.Atlas;
 using MudBlazor.Services;
-using ViewerHubs = BelraVex.Atlas.BlazorViewer.Hubs;
 using System.Collections.Concurrent;
 
 namespace BelraVex.Atlas.BlazorViewer;

@@ -50,7 +50,7 @@ public static class Startup
         app.UseAntiforgery();
 
         app.MapStaticAssets();
-        app.MapRazorComponents<App>().AddInteractiveServerRenderMode();
+        app.MapRazorComponents<Layout.General.App>().AddInteractiveServerRenderMode();
         await app.RunAsync();
     }
 
@@ -90,7 +90,7 @@ public static class Startup
         services.AddScoped<SarifReportCreator>();
         services.AddScoped<MisraComplianceReportCreator>();
         services.AddScoped<HttpRequestService>();
-        services.AddScoped<EVBENORMapMigrator>();
+        services.AddScoped<PVSMapMigrator>();
 
         services.AddScoped<AppBaseLocalizer<AtlasLocalization>>();
         services.AddScoped<AtlasLocalizationProvider>();
@@ -99,7 +99,7 @@ public static class Startup
         services.AddScoped<JsAnchorClickProvider>();
         services.AddScoped<AtlasUILibrary.Services.JS.JsUtilitiesProvider>();
         services.AddScoped<JsBeforeUnloadProvider>();
-        services.AddScoped<JsEVBENORComponentProvider>();
+        services.AddScoped<JsPVSComponentProvider>();
         services.AddScoped<BlazorViewer.Services.JS.JsWorkspacePanelProvider>();
         services.AddScoped<AtlasUILibrary.Services.JS.JsMarkupPanelProvider>();
         services.AddScoped<JsKeydownListeningProvider>();

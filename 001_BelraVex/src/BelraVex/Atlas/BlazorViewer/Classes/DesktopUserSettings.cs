@@ -19,8 +19,8 @@ public partial class DesktopUserSettings : IUserSettings
         var settings = new DesktopUserSettings()
         {
             Language = AtlasUtils.IsRuCulture(Thread.CurrentThread.CurrentUICulture)
-                ? AppLanguageType.Russian
-                : AppLanguageType.English,
+                ? AppLanguageType.Ru
+                : AppLanguageType.En,
         };
         settings.ResetGridSelections();
         return settings;
@@ -71,15 +71,68 @@ public partial class DesktopUserSettings : IUserSettings
         }
     }
 
+    private string? userName = UIConsts.DefaultUserName;
+    private string? basePath;
+    private string? sourceTreeRoot;
+
+    public AppLanguageType Language { get; set; }
+
+    public AppThemeType Theme { get; set; }
+
+    public int? AppWidth { get; set; }
+
+    public int? AppHeight { get; set; }
+
+    public bool AppMaximize { get; set; }
+
+    public bool WorkspaceAsSourceTreeRoot { get; set; }
+
+    public string? WorkspacePath { get; set; }
+
+    public string? EVBENORReportFilePath { get; set; }
+
+    public bool MarkupPanelOpened { get; set; } = true;
+
+    public bool BasePathEnabled { get; set; }
+
+    public AppDataMode AppDataMode { get; set; }
+
+    public GridCategoryType GridCategory { get; set; }
+
+    public WarningStatusType? GridStatus { get; set; }
+
+    public List<string> ReportTabFiles { get; set; } = [];
+
+    public HashSet<WarningSeverityType> GridSeverityTypes { get; set; } = [];
+
+    public List<double?> GridColumnsWidth { get; set; } = [];
+
+    public bool GridShowFullPaths { get; set; }
+
+    public bool GridShowColumnDefaultOrder { get; set; } = true;
+
+    public bool GridShowColumnProject { get; set; } = true;
+
+    public bool GridShowColumnSCMAuthor { get; set; }
+
+    public bool GridShowColumnSCMDate { get; set; }
+
+    public bool GridShowColumnSCMRevision { get; set; }
+
+    public bool GridShowColumnStatus { get; set; } = true;
+
+    public bool GridShowColumnSeverity { get; set; } = true;
+
     public void ResetGridSelections()
     {
-        GridStatus = WarningStatusType.Active;
+        GridStatus = WarningStatusType.Unmarked;
         GridCategory = GridCategoryType.General;
         GridSeverityTypes =
         [
-            WarningSeverityType.High,
-            WarningSeverityType.Medium,
-            WarningSeverityType.Low
+            WarningSeverityType.Blocker,
+            WarningSeverityType.Critical,
+            WarningSeverityType.Major,
+            WarningSeverityType.Minor
         ];
     }
 }

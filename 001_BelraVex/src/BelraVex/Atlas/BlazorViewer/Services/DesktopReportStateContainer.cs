@@ -15,6 +15,52 @@ namespace BelraVex.Atlas.BlazorViewer.Services;
 
 public partial class DesktopReportStateContainer : IReportStateContainer, IDisposable
 {
+  private readonly WarningsManager _warningsManager;
+  private readonly DesktopUserSettingsManager _userSettingsManager;
+  private readonly IViewerUserContainer _viewerUserContainer;
+  private readonly IWorkspaceContainer _workspaceContainer;
+
+  public DesktopReportStateContainer(WarningsManager warningsManager, DesktopUserSettingsManager userSettingsManager,
+    IViewerUserContainer viewerUserContainer, IWorkspaceContainer workspaceContainer)
+  {
+    _warningsManager = warningsManager;
+    _userSettingsManager = userSettingsManager;
+    _viewerUserContainer = viewerUserContainer;
+    _workspaceContainer = workspaceContainer;
+    _warningsManager.WarningsReplaced += OnWarningsChanged;
+    _workspaceContainer.WorkspaceFileChanged += OnWorkspaceFileChanged;
+  }
+
+  public Dictionary<string, string> DocumentationBuf { get; init; } = [];
+
+  public Dictionary<string, string> DocumentationRuBuf { get; init; } = [];
+
+  public string PVSReportFilePath => EVBENORReportFilePath;
+
+  public string PVSReportDisplayName => EVBENORReportDisplayName;
+
+  public string EVBENORReportDisplayName { get; private set; }
+
+  public bool ReadOnly { get; private set; }
+
+  public Func<string> ReadOnlyReasonFunc { get; private set; }
+
+  public EventHandler<WarningAnalyticsArgs> ReportTabOpened { get; set; }
+
+  public EventHandler StatisticsOpened { get; set; }
+
+  public EventHandler SourceTreeRootChanged { get; set; }
+
+  public EventHandler BasePathChanged { get; set; }
+
+  public EventHandler ReadOnlyChanged { get; set; }
+
+  public EventHandler NeedReportTabRender { get; set; }
+
+  public EventHandler OnApplyUserSettingsTabsRequested { get; set; }
+
+  public EventHandler<AppLoadingCircleArgs> AppLoadingCircleChanged { get; set; }
+
   public string EVBENORReportFilePath => _userSettingsManager.Settings.EVBENORReportFilePath;
   
   public string SettingsSourceTreeRoot => _userSettingsManager.Settings.SourceTreeRoot;
@@ -78,6 +124,8 @@ public partial class DesktopReportStateContainer : IReportStateContainer, IDispo
     _userSettingsManager.Settings.AppDataMode = mode;
     _userSettingsManager.SaveUserSettings();
   }
+
+  public void ChangePVSReportFilePath(string path, string displayName = "") => ChangeEVBENORReportFilePath(path, displayName);
 
   public void ChangeEVBENORReportFilePath(string path, string displayName = "")
   {
@@ -286,7 +334,7 @@ public partial class DesktopReportStateContainer : IReportStateContainer, IDispo
   {
     ClearReportTabs();
     SetGridColumnWidth([]);
-    ChangeAppDataMode(AppDataMode.Standalone);
+    ChangeAppDataMode(AppDataMode.None);
     ChangeEVBENORReportFilePath(string.Empty);
     
     if (forceSave)
@@ -306,7 +354,7 @@ public partial class DesktopReportStateContainer : IReportStateContainer, IDispo
 
   public void OpenReportView(WarningAnalyticsArgs args = null)
   {
-    _viewerUserContainer.OpenMainTab(AppTabType.AnalyticsReport);
+    _viewerUserContainer.OpenMainTab(AppTabType.Report);
     ReportTabOpened?.Invoke(this, args);
   }
 

@@ -19,6 +19,7 @@ public partial class DesktopScopeAppService : IScopeAppService, IAsyncDisposable
     private readonly JsAnchorClickProvider _jsAnchorClickProvider;
     private readonly JsBeforeUnloadProvider _jsBeforeUnloadProvider;
     private readonly IViewerUserContainer _viewerUserContainer;
+    private readonly DesktopUserSettingsManager _userSettingsManager;
 
     private IReportStateContainer reportStateContainer = null!;
     private DesktopWarningsHelper _warningsHelper = null!;
@@ -104,7 +105,7 @@ public partial class DesktopScopeAppService : IScopeAppService, IAsyncDisposable
         try
         {
             // Вызвать подтверждение сохранения карты перед закрытием
-            if (reportStateContainer.IsEVBENORLogLoaded && await _warningsHelper.CheckChanges(isClose: true) is null)
+            if (reportStateContainer.IsPVSLogLoaded && await _warningsHelper.CheckChanges(setMetaData: true) is null)
             {
                 return;
             }

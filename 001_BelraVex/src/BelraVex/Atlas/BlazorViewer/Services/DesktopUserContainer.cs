@@ -10,6 +10,7 @@ namespace BelraVex.Atlas.BlazorViewer.Services;
 public partial class DesktopUserContainer : IViewerUserContainer
 {
   private readonly ThemeProvider _themeProvider;
+  private readonly DesktopUserSettingsManager _userSettingsManager;
 
   private AppTabType mainTabType;
   private bool workspacePanelOpen;

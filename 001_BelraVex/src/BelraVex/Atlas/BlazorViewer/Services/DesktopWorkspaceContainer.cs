@@ -6,6 +6,8 @@ namespace BelraVex.Atlas.BlazorViewer.Services;
 
 public partial class DesktopWorkspaceContainer : WorkspaceContainerBase
 {
+  private readonly DesktopUserSettingsManager _userSettingsManager;
+
   public DesktopWorkspaceContainer(DesktopUserSettingsManager userSettingsManager)
   {
     _userSettingsManager = userSettingsManager;

@@ -95,7 +95,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 			GridSaveOption option;
 
-			if (!ReportStateContainer.IsEVBENORMapLoaded)
+			if (!ReportStateContainer.IsPVSMapLoaded)
 			{
 				var reply = await dialogService.Request<EVBENORLogSaveAsDialog>(new DialogParameters<EVBENORLogSaveAsDialog>
 				{
@@ -128,7 +128,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 					return confirmed;
 				}
 
-				option = GridSaveOption.Save;
+				option = GridSaveOption.JustSave;
 			}
 
 			return await SaveEVBENORMapInternal(
@@ -137,7 +137,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 				setMetaData);
 		}
 
-		public override async Task<bool?> SaveEVBENORMap(GridSaveOption option,
+		public override async Task<bool?> SavePVSMap(GridSaveOption option,
 			bool savingFromMarkup,
 			Func<Task<Exception?>>? preSaveFunc = null)
 		{
@@ -159,20 +159,20 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 			bool loadAfterSaving,
 			bool setMetaData)
 		{
-			if (option.Equals(GridSaveOption.Save))
+			if (option.Equals(GridSaveOption.JustSave))
 			{
-				if (!ReportStateContainer.IsEVBENORMapLoaded)
+				if (!ReportStateContainer.IsPVSMapLoaded)
 				{
 					return true;
 				}
 
 				// ReSharper disable once ConvertIfToOrExpression
-				if (!File.Exists(ReportStateContainer.EVBENORReportFilePath))
+				if (!File.Exists(ReportStateContainer.PVSReportFilePath))
 				{
 					return await CreateEVBENORMapInternal(
 						option,
-						AppDataMode.Source,
-						ReportStateContainer.EVBENORReportFilePath,
+						AppDataMode.WarningsOnly,
+						ReportStateContainer.PVSReportFilePath,
 						loadAfterSaving,
 						setMetaData,
 						ReportStateContainer.GetCurrentSourceTreeRoot(),
@@ -182,11 +182,11 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 				return await UpdateEVBENORMap();
 			}
 
-			if (option.Equals(GridSaveOption.SaveAs))
+			if (option.Equals(GridSaveOption.JustWarnings))
 			{
 				return await CreateEVBENORMap(
 					option,
-					AppDataMode.Source,
+					AppDataMode.WarningsOnly,
 					loadAfterSaving,
 					setMetaData,
 					ReportStateContainer.GetCurrentSourceTreeRoot());
@@ -208,7 +208,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 				return await CreateEVBENORMap(
 					option,
-					AppDataMode.Workspace,
+					AppDataMode.WarningsWorkspace,
 					loadAfterSaving,
 					setMetaData,
 					WorkspaceContainer.WorkspacePath,
@@ -251,7 +251,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 			loadingParameters.EnableCancelButton();
 			var success = await CreateEVBENORMapInternal(
 				option,
-				AppDataMode.Workspace,
+				AppDataMode.WarningsWorkspace,
 				path,
 				loadAfterSaving,
 				setMetaData,
@@ -420,7 +420,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 							filePath,
 							true,
 							null,
-							MigrationOption.Migrate,
+							MigrationOption.AutoMigrate,
 							"",
 							newLoadingParameters,
 							newLoadingParameters.TokenSource.Token);
@@ -436,7 +436,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 					if (success)
 					{
 						ReportStateContainer.ChangeAppDataMode(mode);
-						ReportStateContainer.ChangeEVBENORReportFilePath(filePath, string.Empty);
+						ReportStateContainer.ChangePVSReportFilePath(filePath, string.Empty);
 					}
 					else
 					{
@@ -448,7 +448,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 				else if (setMetaData)
 				{
 					ReportStateContainer.ChangeAppDataMode(mode);
-					ReportStateContainer.ChangeEVBENORReportFilePath(filePath, string.Empty);
+					ReportStateContainer.ChangePVSReportFilePath(filePath, string.Empty);
 				}
 			}
 
@@ -481,7 +481,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 					var flag = false;
 
-					if (option.Equals(GridSaveOption.SaveAsMap) && !File.Exists(normalized))
+					if (option.Equals(GridSaveOption.WithSourceFiles) && !File.Exists(normalized))
 					{
 						flag = true;
 						++notFilesCount;
@@ -556,7 +556,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 			return await osInteractiveProvider.SelectSaveFile(
 				tuples,
-				Path.ChangeExtension(Path.GetFileNameWithoutExtension(ReportStateContainer.EVBENORReportFilePath),
+				Path.ChangeExtension(Path.GetFileNameWithoutExtension(ReportStateContainer.PVSReportFilePath),
 					".pvsmap"));
 		}
 	}

@@ -15,7 +15,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
         [Inject]
         private AtlasLocalizationProvider localizer { get; set; }
 
-        private GridSaveOption saveOption = GridSaveOption.RelativePaths;
+        private GridSaveOption saveOption = GridSaveOption.JustWarnings;
 
         private string reportType;
 
@@ -63,7 +63,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
                     stackContent.AddAttribute(26, "ChildContent", (RenderFragment)(selectContent =>
                     {
                         selectContent.OpenComponent<MudSelectItem<GridSaveOption>>(27);
-                        selectContent.AddComponentParameter(28, "Value", GridSaveOption.AbsolutePaths);
+                        selectContent.AddComponentParameter(28, "Value", GridSaveOption.WithSourceFiles);
                         selectContent.AddAttribute(29, "ChildContent", (RenderFragment)(itemContent =>
                         {
                             itemContent.OpenComponent<MudTooltip>(30);
@@ -72,17 +72,17 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
                             itemContent.AddComponentParameter(33, "Delay", 500d);
                             itemContent.AddAttribute(34, "ChildContent", (RenderFragment)(tooltipContent =>
                             {
-                                tooltipContent.AddContent(35, localizer.GetLocalizedGridSaveOption(GridSaveOption.AbsolutePaths));
+                                tooltipContent.AddContent(35, localizer.GetLocalizedGridSaveOption(GridSaveOption.WithSourceFiles));
                             }));
                             itemContent.CloseComponent();
                         }));
                         selectContent.CloseComponent();
 
                         selectContent.OpenComponent<MudSelectItem<GridSaveOption>>(37);
-                        selectContent.AddComponentParameter(38, "Value", GridSaveOption.RelativePaths);
+                        selectContent.AddComponentParameter(38, "Value", GridSaveOption.JustWarnings);
                         selectContent.AddAttribute(39, "ChildContent", (RenderFragment)(itemContent =>
                         {
-                            itemContent.AddContent(40, localizer.GetLocalizedGridSaveOption(GridSaveOption.RelativePaths));
+                            itemContent.AddContent(40, localizer.GetLocalizedGridSaveOption(GridSaveOption.JustWarnings));
                         }));
                         selectContent.CloseComponent();
                     }));
@@ -123,12 +123,12 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
         private void Cancel()
         {
-            Dialog.Close<(bool? Save, GridSaveOption SaveOption)>((null, GridSaveOption.Original));
+            Dialog.Close<(bool? Save, GridSaveOption SaveOption)>((null, GridSaveOption.JustSave));
         }
 
         private void Decline()
         {
-            Dialog.Close<(bool? Save, GridSaveOption SaveOption)>((false, GridSaveOption.Original));
+            Dialog.Close<(bool? Save, GridSaveOption SaveOption)>((false, GridSaveOption.JustSave));
         }
 
         private void Submit()
@@ -138,7 +138,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
         protected override void OnParametersSet()
         {
-            this.reportType = localizer.GetReportTypeName(this.ReportStateContainer.EVBENORReportFilePath);
+            this.reportType = localizer.GetReportTypeName(this.ReportStateContainer.PVSReportFilePath);
         }
     }
 }

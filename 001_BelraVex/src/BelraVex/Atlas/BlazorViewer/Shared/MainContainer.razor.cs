@@ -149,10 +149,10 @@ public class MainContainer : ComponentBase
     private async Task ApplyUserSettings()
     {
         if (string.IsNullOrEmpty(WorkspaceContainer.WorkspacePath) &&
-            string.IsNullOrEmpty(ReportStateContainer.EVBENORReportFilePath))
+            string.IsNullOrEmpty(ReportStateContainer.PVSReportFilePath))
             return;
 
-        if (ReportStateContainer.IsEVBENORMapLoaded && !string.IsNullOrEmpty(ReportStateContainer.EVBENORReportFilePath))
+        if (ReportStateContainer.IsPVSMapLoaded && !string.IsNullOrEmpty(ReportStateContainer.PVSReportFilePath))
         {
             var success = false;
             Exception? error = null;
@@ -160,7 +160,7 @@ public class MainContainer : ComponentBase
             var loadingParameters = new LoadingCircleParameters()
             {
                 Text = string.Format(localizer.Loading_File_ActionInfo,
-                    Path.GetFileName(ReportStateContainer.GetCurrentEVBENORReportDisplayValue())),
+                    Path.GetFileName(ReportStateContainer.GetCurrentPVSReportDisplayValue())),
                 TokenSource = new CancellationTokenSource(),
                 CancelButton = localizer.Button_Cancel,
                 CancelText = localizer.Loading_Cancel_Snack_ActionInfo
@@ -171,8 +171,8 @@ public class MainContainer : ComponentBase
 
             await Task.Run(async () => (success, error) = await evbenorMapManager.Load(WorkspaceContainer,
                 ReportStateContainer,
-                WarningsManager, ReportStateContainer.EVBENORReportFilePath, parameters: loadingParameters,
-                cancellationToken: loadingParameters.TokenSource.Token));
+                WarningsManager, ReportStateContainer.PVSReportFilePath, loadingParameters: loadingParameters,
+                token: loadingParameters.TokenSource.Token));
 
             await ReportStateContainer.ChangeAppLoadingCircle(new AppLoadingCircleArgs()
                 { Visible = false });
@@ -180,9 +180,9 @@ public class MainContainer : ComponentBase
             if (error == null && success)
                 return;
 
-            var file = ReportStateContainer.EVBENORReportFilePath;
+            var file = ReportStateContainer.PVSReportFilePath;
 
-            ReportStateContainer.ChangeAppDataMode(AppDataMode.Undefined);
+            ReportStateContainer.ChangeAppDataMode(AppDataMode.None);
             WarningsManager.ReplaceWarnings(new WarningsLoadingArgs());
 
             if (error is OperationCanceledException)
@@ -227,19 +227,19 @@ public class MainContainer : ComponentBase
 
             if (error == null)
             {
-                ReportStateContainer.ChangeAppDataMode(AppDataMode.Undefined);
+                ReportStateContainer.ChangeAppDataMode(AppDataMode.None);
 
-                if (!string.IsNullOrWhiteSpace(ReportStateContainer.EVBENORReportFilePath))
+                if (!string.IsNullOrWhiteSpace(ReportStateContainer.PVSReportFilePath))
                 {
                     WorkspaceContainer.ChangeWorkspaceFile(new WorkspaceFileArgs()
-                        { FilePath = ReportStateContainer.EVBENORReportFilePath, BySettings = true });
+                        { FilePath = ReportStateContainer.PVSReportFilePath, BySettings = true });
                     return;
                 }
             }
             else
             {
                 WorkspaceContainer.ChangeWorkspacePath(null);
-                ReportStateContainer.ChangeEVBENORReportFilePath(null);
+                ReportStateContainer.ChangePVSReportFilePath(null);
 
                 var renderFragment = error is DirectoryNotFoundException
                     ? ErrorWorkspaceOpenFragmentNotFound.Invoke(workspacePath!)

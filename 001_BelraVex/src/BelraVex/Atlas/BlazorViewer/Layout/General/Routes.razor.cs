@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 
 using BelraVex.Atlas.AtlasUILibrary.Interfaces.Services;
-using BelraVex.Atlas.AtlasUILibrary.Objects.Localization;
 using BelraVex.Atlas.AtlasUILibrary.Services;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
 
@@ -19,6 +18,8 @@ public partial class Routes
     private IScopeAppService scopeAppService { get; set; } = default!;
     [Inject]
     private AtlasSnackbar snackbar { get; set; } = default!;
+    [Inject]
+    private BlazorViewer.Services.DesktopUserSettingsManager userSettingsManager { get; set; } = default!;
 
     private bool loaded;
 

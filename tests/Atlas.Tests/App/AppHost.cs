@@ -1,0 +1,64 @@
+using System.Reflection;
+using BelraVex.Atlas.BlazorViewer;
+using BelraVex.Atlas.BlazorViewer.Classes;
+using BelraVex.Atlas.BlazorViewer.Layout.General;
+using Bunit;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.FileProviders;
+
+namespace Atlas.Tests.App;
+
+/// <summary>
+/// The app's main window rendered by bunit with the services its Startup registers; the user's settings live in a
+/// scratch folder (XDG_CONFIG_HOME), and the Electron stand-in's console dialogs read the answers given to <see cref="Answer"/>.
+/// </summary>
+public sealed class AppHost : IAsyncDisposable
+{
+	public BunitContext Context { get; } = new();
+
+	public IRenderedComponent<Routes> Window { get; private set; } = null!;
+
+	public string ConfigHome { get; }
+
+	public AppHost(string? configHome = null)
+	{
+		ConfigHome = configHome ?? TestData.NewFolder();
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome);
+		BelraVex.Atlas.AtlasUILibrary.UIMeta.IsDesktop = true;
+		Context.JSInterop.Mode = JSRuntimeMode.Loose;
+		typeof(Startup).GetMethod("ConfigureServices", BindingFlags.NonPublic | BindingFlags.Static)!
+			.Invoke(null, [Context.Services]);
+		Context.Services.AddSingleton<IWebHostEnvironment>(new TestWebHostEnvironment());
+	}
+
+	/// <summary>Starts the Electron stand-in's main window (dialogs need it) and renders the app.</summary>
+	public async Task<AppHost> Start()
+	{
+		if (ElectronApp.MainWindow is null)
+			await ElectronApp.ConfigureElectron();
+		Window = Context.Render<Routes>();
+		return this;
+	}
+
+	/// <summary>Lines the stand-in's console dialogs will read, in order.</summary>
+	public static void Answer(params string[] lines) => Console.SetIn(new StringReader(string.Join(Environment.NewLine, lines) + Environment.NewLine));
+
+	public string SettingsFile => Path.Combine(ConfigHome, "EVBENOR-Studio LLC", "Atlas", "pvsviewer.json");
+
+	public ValueTask DisposeAsync() => Context.DisposeAsync();
+
+	private class TestWebHostEnvironment : IWebHostEnvironment
+	{
+		public string WebRootPath { get; set; } = string.Empty;
+		public IFileProvider WebRootFileProvider { get; set; } = new NullFileProvider();
+		public string ApplicationName { get; set; } = "BlazorViewer";
+		public IFileProvider ContentRootFileProvider { get; set; } = new NullFileProvider();
+		public string ContentRootPath { get; set; } = string.Empty;
+		public string EnvironmentName { get; set; } = "Development";
+	}
+}
+
+/// <summary>App tests share the process-wide settings folder and console, so they run one at a time.</summary>
+[CollectionDefinition("App", DisableParallelization = true)]
+public class AppCollection;

@@ -4,6 +4,7 @@ using BelraVex.Atlas.AtlasUILibrary.Classes;
 using BelraVex.Atlas.AtlasUILibrary.Extensions;
 using BelraVex.Atlas.AtlasUILibrary.Interfaces.Services;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
+using BelraVex.Atlas.AtlasUILibrary.Types;
 
 namespace BelraVex.Atlas.AtlasUILibrary.Services;
 
@@ -13,7 +14,7 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
     protected readonly AtlasLocalizationProvider _localizer;
 
     protected abstract Task SaveInternal(IReportStateContainer reportStateContainer, List<AtlasWarning> warnings, CommentsDictionary comments,
-        string filePath, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token);
+        string filePath, GridCategoryType category, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token);
 
     public CSVReportCreatorBase(AtlasLocalizationProvider localizer, PVSMapManager evbenorMapManager)
     {
@@ -22,7 +23,7 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
     }
 
     public async Task<(bool result, Exception ex)> Create(IReportStateContainer reportStateContainer, IEnumerable<AtlasWarning> warningsRaw, string filePath,
-        bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default)
+        GridCategoryType category, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default)
     {   
         var warnings = warningsRaw.ToList();
         var (c, e) = await _evbenorMapManager.GetWarningComments(reportStateContainer, warnings, "CSV", token);
@@ -31,7 +32,7 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
 
         try
         {
-            await SaveInternal(reportStateContainer, warnings, c, filePath, sast, loadingParameters, token);
+            await SaveInternal(reportStateContainer, warnings, c, filePath, category, sast, loadingParameters, token);
             return (true, null);
         }
         catch(OperationCanceledException)
@@ -68,14 +69,14 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
         return row;
     }
 
-    protected List<string> GetDataRow(IReportStateContainer reportStateContainer, AtlasWarning warning, bool sast, CommentsDictionary comments)
+    protected List<string> GetDataRow(IReportStateContainer reportStateContainer, AtlasWarning warning, GridCategoryType category, bool sast, CommentsDictionary comments)
     {
         var row = new List<string>();
 
         row.Add(warning.DefaultOrder.ToString());
-        row.Add(_localizer.GetLocalizedWarningCategoryType(reportStateContainer.GridCategory));
+        row.Add(_localizer.GetLocalizedWarningCategoryType(category));
         if (sast)
-            row.Add(warning.GetSASTValueByFilterCategory(reportStateContainer.GridCategory));
+            row.Add(warning.GetSASTValueByFilterCategory(category));
         row.Add(warning.Code);
         row.Add(warning.Message.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ').Replace("\t", " "));
         row.Add(_localizer.GetLocalizedWarningStatusType(warning.Status));
@@ -88,7 +89,7 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
         {
             var orderedComments = cmnts.OrderByDescending(c => c.Date);
             foreach (var comment in orderedComments)
-                row.Add(comment.Comment.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' '));
+                row.Add(comment.Comment.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' '));
         }
         return row;
     }

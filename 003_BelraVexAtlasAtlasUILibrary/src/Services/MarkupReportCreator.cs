@@ -54,6 +54,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
         public async Task<bool> Create(IWorkspaceContainer workspaceContainer, IReportStateContainer reportStateContainer,
             string savePath, List<AtlasWarning> warnings, GridCategoryType category, LoadingCircleParameters? loadingParameters = null, CancellationToken token = default)
         {
+            warningsLines.Clear();
             await using var htmlRenderer = new Microsoft.AspNetCore.Components.Web.HtmlRenderer(_serviceProvider, _serviceProvider.GetRequiredService<Microsoft.Extensions.Logging.ILoggerFactory>());
 
             var (bitmaskCommentsMap, exception) = await _pvsMapManager.GetWarningComments(reportStateContainer, warnings, _localizer.StatisticsTab_Save_HtmlReport_Tooltip, token);

@@ -110,12 +110,12 @@ public class SarifReportCreator
                 {
                     diagnostic.Locations ??= [];
                     
-                    var uriKind = position.FilePath.IsAbsolutePath() ? UriKind.Absolute : UriKind.Relative;
                     var positionPath = reportStateContainer.IsPVSMapLoaded ? position.FilePath : position.FilePath.ApplySourceTreeRootToPath(
                         reportStateContainer.GetCurrentSourceTreeRoot(),
                         true,
                         reportStateContainer.GetCurrentBasePath(),
                         false);
+                    var uriKind = positionPath.IsAbsolutePath() ? UriKind.Absolute : UriKind.Relative;
                     
                     diagnostic.Locations.Add(new Location
                     {

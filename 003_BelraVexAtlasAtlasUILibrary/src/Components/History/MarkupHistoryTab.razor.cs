@@ -49,7 +49,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 		private Dictionary<WarningAction, AtlasWarning> actionsDict = new();
 
 		private int CurrentPage => int.Min(currentPage, PagesCount);
-		private int PagesCount => totalCount / _rowsPerPage + 1;
+		private int PagesCount => Math.Max(1, (totalCount + _rowsPerPage - 1) / _rowsPerPage);
 
 		protected override void OnInitialized()
 		{

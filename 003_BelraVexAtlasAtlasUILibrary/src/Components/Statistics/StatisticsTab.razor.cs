@@ -296,7 +296,7 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
             BuildReportButton(stackBuilder, localizer.StatisticsTab_Save_HtmlReport_Tooltip, "icon-label html-icon",
                 ReportIcon, () => OnClickSaveMarkupReport(pair),
                 string.IsNullOrEmpty(ReportStateContainer.PVSReportFilePath));
-            BuildReportButton(stackBuilder, localizer.StatisticsTab_Save_HtmlReport_Tooltip, "icon-label csv-icon",
+            BuildReportButton(stackBuilder, localizer.ReportTab_Grid_CSV_Save, "icon-label csv-icon",
                 ReportIcon, () => OnClickSaveAsCSV(pair), false);
             BuildReportButton(stackBuilder, localizer.StatisticsTab_Save_HtmlReport_Tooltip, "icon-label sarif-icon",
                 ReportIcon, () => OnClickSaveAsSarif(pair), false);
@@ -466,7 +466,7 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
             Parameters = loadingParameters,
         });
 
-        var (saved, exception) = await csvReportCreator.Create(ReportStateContainer, pair.Value, savePath, UIUtils.GridCategoryHasSAST(pair.Key), loadingParameters, loadingParameters.TokenSource.Token);
+        var (saved, exception) = await csvReportCreator.Create(ReportStateContainer, pair.Value, savePath, pair.Key, UIUtils.GridCategoryHasSAST(pair.Key), loadingParameters, loadingParameters.TokenSource.Token);
 
         await ReportStateContainer.ChangeAppLoadingCircle(new AppLoadingCircleArgs { Visible = false });
 

@@ -9,5 +9,5 @@ namespace BelraVex.Atlas.AtlasUILibrary.Interfaces.Services;
 
 public interface ICSVReportCreator
 {
-    Task<(bool result, System.Exception ex)> Create(IReportStateContainer reportStateContainer, IEnumerable<AtlasWarning> warningsRaw, string filePath, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default);
+    Task<(bool result, System.Exception ex)> Create(IReportStateContainer reportStateContainer, IEnumerable<AtlasWarning> warningsRaw, string filePath, Types.GridCategoryType category, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default);
 }

@@ -19,6 +19,7 @@ public class DesktopCSVReportCreator(
         List<AtlasWarning> warnings,
         CommentsDictionary comments,
         string filePath,
+        AtlasUILibrary.Types.GridCategoryType category,
         bool sast,
         AtlasUILibrary.Classes.LoadingCircleParameters loadingParameters,
         CancellationToken token)
@@ -35,7 +36,7 @@ public class DesktopCSVReportCreator(
 
                 foreach (var warning in warnings)
                 {
-                    var dataRow = GetDataRow(reportStateContainer, warning, sast, comments);
+                    var dataRow = GetDataRow(reportStateContainer, warning, category, sast, comments);
                     await writer.WriteLineAsync(string.Join("\t", dataRow).AsMemory(), token);
                 }
             });

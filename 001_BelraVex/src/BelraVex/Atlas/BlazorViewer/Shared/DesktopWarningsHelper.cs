@@ -296,7 +296,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 			var loadingParameters = CreateCommonLoadingParameters(localizer.EVBENORMap_Saving_ActionInfo);
 
-			var warningsToUpdate = WarningsManager.Warnings.Where(r => r.State.Equals(EntityStateType.Added)
+			var warningsToUpdate = WarningsManager.Warnings.Where(r => !r.State.Equals(EntityStateType.Unchanged)
 				|| r.ActionsStateChanged);
 
 			var warningsToUpdateCount = warningsToUpdate.Count();
@@ -359,7 +359,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 		{
 			if (await CheckFilePaths(option) is not true)
 			{
-				return false;
+				return null;
 			}
 
 			var showLoadingFlag = loadingParameters is null;
@@ -465,7 +465,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 			var checkedPaths = new HashSet<string>();
 			var basePath = ReportStateContainer.GetCurrentBasePath();
-			var sourceTreeRoot = ReportStateContainer.GetCurrentSourceTreeRoot().NormalizePath();
+			var sourceTreeRoot = ReportStateContainer.GetCurrentSourceTreeRoot().NormalizePath() ?? string.Empty;
 
 			foreach (var warning in WarningsManager.Warnings!)
 			{

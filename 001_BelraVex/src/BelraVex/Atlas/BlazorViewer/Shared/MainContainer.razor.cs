@@ -171,7 +171,7 @@ public class MainContainer : ComponentBase
 
             await Task.Run(async () => (success, error) = await evbenorMapManager.Load(WorkspaceContainer,
                 ReportStateContainer,
-                WarningsManager, ReportStateContainer.PVSReportFilePath, loadingParameters: loadingParameters,
+                WarningsManager, ReportStateContainer.PVSReportFilePath, bySettings: true, loadingParameters: loadingParameters,
                 token: loadingParameters.TokenSource.Token));
 
             await ReportStateContainer.ChangeAppLoadingCircle(new AppLoadingCircleArgs()

@@ -34,7 +34,6 @@ public class ReportTabTests
 	private static async Task<AppHost> Start(string? configHome = null)
 	{
 		var app = new AppHost(configHome);
-		app.Context.JSInterop.Setup<TextModel>("blazorMonaco.editor.createModel", _ => true).SetResult(new TextModel { Uri = "model" });
 		return await app.Start();
 	}
 

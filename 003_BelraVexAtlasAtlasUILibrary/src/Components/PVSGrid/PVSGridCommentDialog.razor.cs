@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
@@ -108,7 +109,7 @@ public class PVSGridCommentDialog : ComponentBase
     private void RenderDialogActions(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudButton>(55);
-        builder.AddComponentParameter(56, "OnClick", EventCallback.Factory.Create(this, () => MudDialog.Cancel()));
+        builder.AddComponentParameter(56, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => MudDialog.Cancel()));
         builder.AddAttribute(58, "ChildContent", (RenderFragment)RenderCancelText);
         builder.CloseComponent();
 
@@ -116,7 +117,7 @@ public class PVSGridCommentDialog : ComponentBase
         builder.AddComponentParameter(61, "Color", Color.Primary);
         builder.AddComponentParameter(62, "Variant", Variant.Filled);
         builder.AddComponentParameter(63, "Disabled", loading);
-        builder.AddComponentParameter(64, "OnClick", EventCallback.Factory.Create(this, OnClickSubmit));
+        builder.AddComponentParameter(64, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClickSubmit));
         builder.AddAttribute(66, "ChildContent", (RenderFragment)RenderSubmitText);
         builder.CloseComponent();
     }

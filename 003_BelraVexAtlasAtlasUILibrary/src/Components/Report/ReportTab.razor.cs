@@ -14,6 +14,7 @@ using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
 using BelraVex.Atlas.AtlasUILibrary.Classes;
+using BelraVex.Atlas.AtlasUILibrary.Components.PVSGrid;
 using BelraVex.Atlas.AtlasUILibrary.Classes.EventArguments;
 using BelraVex.Atlas.AtlasUILibrary.Extensions;
 using BelraVex.Atlas.AtlasUILibrary.Interfaces.Services;
@@ -426,12 +427,49 @@ public partial class ReportTab<TWarningsHelper, TErrorsPage, TDocumentationPage>
 		}
 	}
 
-	private void OnClickFavorite(AtlasWarning warning)
+	private async Task OnClickFavorite(AtlasWarning warning)
 	{
-		if (warning.ChangeFavorite(!warning.Favorite))
+		if (warning.ChangeFavorite(!warning.Favorite) && await saveFunc(GridSaveOption.JustSave, false))
 		{
 			WarningsManager.NotifyWarningUpdated(this, warning);
 		}
+	}
+
+	/// <summary>
+	/// The folder of the warning's file as PVSGridCommentDialog compares paths; null for a warning without a file.
+	/// </summary>
+	private string GetWarningFolder(AtlasWarning warning)
+	{
+		var path = warning.GetNormalizedFilePath(ReportStateContainer.GetCurrentSourceTreeRoot(), ReportStateContainer.GetCurrentBasePath(), ReportStateContainer.IsPVSMapLoaded);
+		var folder = AtlasUtils.NormalizePath(Path.GetDirectoryName(path));
+		return string.IsNullOrEmpty(folder) ? null : folder.TrimEnd('/') + "/";
+	}
+
+	/// <summary>
+	/// Sets the status (and the comment) chosen in PVSGridCommentDialog to every warning of the folder or code, then saves.
+	/// </summary>
+	private async Task MarkWarnings(AtlasWarning warning, string path, string code)
+	{
+		var result = await dialogService.Request(new DialogParameters<PVSGridCommentDialog>
+		{
+			{ x => x.ReportStateContainer, ReportStateContainer },
+			{ x => x.Warnings, WarningsManager.Warnings },
+			{ x => x.InitStatus, warning.Status },
+			{ x => x.Path, path },
+			{ x => x.Code, code }
+		});
+		if (result.Canceled || result.Data is not ValueTuple<List<AtlasWarning>, WarningStatusType, string>(var warnings, var status, var comment))
+			return;
+
+		foreach (var fitWarning in warnings)
+		{
+			fitWarning.ChangeStatus(status, userContainer.UserName);
+			fitWarning.AddComment(comment, userContainer.UserName);
+		}
+
+		if (await saveFunc(GridSaveOption.JustSave, false))
+			snackbar.AddSuccessSnack(localizer.GetLocalizedSuccessfulChangingWarningsByCount(warnings.Count));
+		WarningsManager.NotifyWarningsUpdated();
 	}
 
 	[JSInvokable]

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
 
@@ -62,7 +63,7 @@ public partial class WarningCommentDialog : ComponentBase
     private void RenderActionButtons(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudButton>(25);
-        builder.AddComponentParameter(26, "OnClick", EventCallback.Factory.Create(this, () => Dialog!.Cancel()));
+        builder.AddComponentParameter(26, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Dialog!.Cancel()));
         builder.AddAttribute(28, "ChildContent", (RenderFragment)RenderCloseText);
         builder.CloseComponent();
 
@@ -71,7 +72,7 @@ public partial class WarningCommentDialog : ComponentBase
             builder.OpenComponent<MudButton>(30);
             builder.AddComponentParameter(31, "Color", Color.Primary);
             builder.AddComponentParameter(32, "Variant", Variant.Filled);
-            builder.AddComponentParameter(33, "OnClick", EventCallback.Factory.Create(this, Submit));
+            builder.AddComponentParameter(33, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Submit));
             builder.AddAttribute(36, "ChildContent", (RenderFragment)RenderSaveText);
             builder.CloseComponent();
         }

@@ -28,12 +28,12 @@ public static class AppVersion
     public static string AssemblyInformationalVersion => _assemblyInformationalVersion!;
 
     /// <summary>
-    /// Static constructor that initializes version information from the executing assembly.
+    /// Static constructor that initializes version information from the program (entry) assembly.
     /// Extracts version and title metadata from assembly attributes with fallback values.
     /// </summary>
     static AppVersion()
     {
-        _assembly = Assembly.GetExecutingAssembly();
+        _assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
         _assemblyInformationalVersion = _assembly?.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion;
         if (string.IsNullOrWhiteSpace(_assemblyInformationalVersion))
         {

@@ -14,7 +14,7 @@ namespace BelraVex.Atlas.AtlasUILibrary;
 
 public static partial class UIUtils
 {
-    [GeneratedRegex(@"^[A-Z]\d{3,4}$", RegexOptions.IgnoreCase)]
+    [GeneratedRegex(@"^V\d{3,4}$", RegexOptions.IgnoreCase)]
     private static partial Regex DiagnosticCodeRegex();
 
     [GeneratedRegex(@"<(h1|h2|h3|h4|title)[^>]*>(?<title>.*?)</\1>", RegexOptions.IgnoreCase | RegexOptions.Singleline)]
@@ -61,7 +61,7 @@ public static partial class UIUtils
     }
 
     /// <summary>
-    /// A diagnostic code of the analyzer: one letter and three or four digits.
+    /// A diagnostic code of the analyzer: V and three or four digits.
     /// </summary>
     public static bool TryParseDiagnosticCode(string code, out string parsed)
     {

@@ -249,7 +249,7 @@ public class PVSMapManager
     {
         if (!reportStateContainer.IsPVSMapLoaded)
         {
-            return (new CommentsDictionary(warnings.SelectMany(w => w.Actions).Where(a => a.DbWarningId != null && a is WarningCommentAction)
+            return (new CommentsDictionary(warnings.SelectMany(w => w.Actions).Where(a => a.DbWarningId != null && a is WarningCommentAction && !a.State.Equals(EntityStateType.Deleted))
                 .GroupBy(a => a.DbWarningId!).ToDictionary(a => a.Key, a => a.Cast<WarningCommentAction>().ToList())), null);
         }
         else

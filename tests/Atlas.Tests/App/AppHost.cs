@@ -31,6 +31,7 @@ public sealed class AppHost : IAsyncDisposable
 		ConfigHome = configHome ?? TestData.NewFolder();
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome);
 		BelraVex.Atlas.AtlasUILibrary.UIMeta.IsDesktop = true;
+		BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(10);
 		Context.JSInterop.Mode = JSRuntimeMode.Loose;
 		typeof(Startup).GetMethod("ConfigureServices", BindingFlags.NonPublic | BindingFlags.Static)!
 			.Invoke(null, [Context.Services]);

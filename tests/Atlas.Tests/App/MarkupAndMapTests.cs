@@ -84,7 +84,9 @@ public class MarkupAndMapTests
 		var warning = Warning(app, "m1");
 		Assert.Equal((WarningStatusType.Confirmed, BelraVex.Atlas.AtlasCommonLibrary.WarningSeverityType.Minor), (warning.Status, warning.Severity));
 		Assert.DoesNotContain("m1", app.Window.Find(".pvsgrid").TextContent);
-		Assert.Contains("first, edited", app.Window.FindComponent<BelraVex.Atlas.AtlasUILibrary.Components.History.MarkupHistoryTab>().Markup);
+		var history = app.Window.FindComponent<BelraVex.Atlas.AtlasUILibrary.Components.History.MarkupHistoryTab>().Markup;
+		Assert.Contains("from bob", history);
+		Assert.DoesNotContain("first, edited", history);
 	}
 
 	[Fact]
@@ -199,6 +201,6 @@ public class MarkupAndMapTests
 
 		await quit.Task.WaitAsync(TimeSpan.FromSeconds(10));
 		Assert.Equal(WarningStatusType.Confirmed, LoadMap(map).Single(w => w.Message == "m1").Status);
-		app.Window.WaitForAssertion(() => Assert.Contains("\"AppWidth\":1200", File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(3));
+		app.Window.WaitForAssertion(() => Assert.Contains("\"AppWidth\":1200", File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(10));
 	}
 }

@@ -30,28 +30,7 @@ public class ReportTabTests
 		return root;
 	}
 
-	/// <summary>The app with a code editor whose scripts make code models (in the browser BlazorMonaco's JS does).</summary>
-	private static async Task<AppHost> Start(string? configHome = null)
-	{
-		var app = new AppHost(configHome);
-		return await app.Start();
-	}
-
-	private static async Task<AppHost> StartWithReport(string workspace, string report, string? configHome = null)
-	{
-		var app = await Start(configHome);
-		AppHost.Answer(workspace);
-		app.Window.WaitForElement(".workspace-container button").Click();
-		app.Window.WaitForAssertion(() => Assert.NotEmpty(app.Window.FindAll(".workspace-panel-treeitem")));
-		Open(app, report);
-		return app;
-	}
-
-	private static void Open(AppHost app, string file)
-	{
-		app.Window.FindAll(".workspace-panel-treeitem .mud-treeview-item-content").First(e => e.TextContent.Trim() == file).DoubleClick();
-		app.Window.WaitForAssertion(() => Assert.Equal(file, app.Window.Find("#report-tab-header").TextContent.Trim()));
-	}
+	private static Task<AppHost> Start(string? configHome = null) => new AppHost(configHome).Start();
 
 	private static string[] Codes(AppHost app) => app.Window.FindAll(".pvsgrid tbody tr td:nth-child(2)").Select(t => t.TextContent.Trim()).ToArray();
 
@@ -59,20 +38,10 @@ public class ReportTabTests
 
 	private static string EditorText(AppHost app) => app.Window.Find(".report-tab-editor-content").TextContent;
 
-	private static WarningsManager Warnings(AppHost app) => app.Window.FindComponent<MarkupPanel>().Instance.WarningsManager;
-
-	private static IReportStateContainer State(AppHost app) => app.Window.FindComponent<MarkupPanel>().Instance.ReportStateContainer;
-
-	private static void ClickMenuItem(AppHost app, string text) => Click(app, ".mud-popover-open .mud-menu-item", e => e.TextContent.Trim().StartsWith(text));
-
-	/// <summary>Clicks the first element that matches once it is rendered (a click can miss an element being re-rendered).</summary>
-	private static void Click(AppHost app, string selector, Func<AngleSharp.Dom.IElement, bool> match) =>
-		app.Window.WaitForAssertion(() => app.Window.FindAll(selector).First(match).Click());
-
 	private static void Select(AppHost app, int select, string item)
 	{
 		app.Window.FindAll(".report-tab-select")[select].MouseDown();
-		Click(app, ".mud-popover-open .mud-list-item", e => e.TextContent.Trim().StartsWith(item));
+		app.Click(".mud-popover-open .mud-list-item", e => e.TextContent.Trim().StartsWith(item));
 	}
 
 	private static void Filter(AppHost app, string placeholder, string value) =>
@@ -83,18 +52,18 @@ public class ReportTabTests
 	{
 		var workspace = NewWorkspace();
 		var configHome = TestData.NewFolder();
-		await using (var app = await StartWithReport(workspace, "report.plog", configHome))
+		await using (var app = (await Start(configHome)).OpenWorkspace(workspace).OpenReport("report.plog"))
 		{
 			app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
-			await app.Window.InvokeAsync(() => Warnings(app).Warnings[0].ChangeStatus(WarningStatusType.Confirmed, "tester"));
+			await app.Window.InvokeAsync(() => app.Warnings.Warnings[0].ChangeStatus(WarningStatusType.Confirmed, "tester"));
 
 			app.Window.FindAll(".workspace-panel-treeitem .mud-treeview-item-content").First(e => e.TextContent.Trim() == "report.sarif").DoubleClick();
 			app.Window.WaitForElements(".mud-dialog button").First(b => b.TextContent.Trim() == "No").Click();
-			app.Window.WaitForAssertion(() => Assert.Equal(["L001", "L002"], Warnings(app).Warnings.Select(w => w.Code)));
+			app.Window.WaitForAssertion(() => Assert.Equal(["L001", "L002"], app.Warnings.Warnings.Select(w => w.Code)));
 
-			Open(app, "restore.binlog");
-			Assert.StartsWith("NU", Warnings(app).Warnings.Single().Code);
-			Open(app, "report.json");
+			app.OpenReport("restore.binlog");
+			Assert.StartsWith("NU", app.Warnings.Warnings.Single().Code);
+			app.OpenReport("report.json");
 			app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
 			app.Window.WaitForAssertion(() => Assert.Contains("report.json", File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(5));
 		}
@@ -107,15 +76,15 @@ public class ReportTabTests
 	public async Task ColumnsMenuShowsAndHidesColumnsAndFullPathsKeptInSettings()
 	{
 		var workspace = NewWorkspace();
-		await using var app = await StartWithReport(workspace, "absolute.plog");
+		await using var app = (await Start()).OpenWorkspace(workspace).OpenReport("absolute.plog");
 		string[] Headers() => app.Window.FindAll(".pvsgrid thead th").Select(t => t.TextContent.Trim()).ToArray();
 		app.Window.WaitForAssertion(() => Assert.Equal(["ID", "Code", "Message", "Project", "File", "Line", "Status", "Severity", ""], Headers()));
 		Assert.Equal("main.cpp", app.Window.Find(".pvsgrid tbody td:nth-child(5)").TextContent.Trim());
 
 		app.Window.Find(".report-tab-grid .mud-menu button").Click();
-		ClickMenuItem(app, "Project");
-		ClickMenuItem(app, "Author");
-		ClickMenuItem(app, "Show full paths");
+		app.ClickMenuItem("Project");
+		app.ClickMenuItem("Author");
+		app.ClickMenuItem("Show full paths");
 
 		app.Window.WaitForAssertion(() => Assert.Equal(["ID", "Code", "Message", "File", "Line", "Author", "Status", "Severity", ""], Headers()));
 		Assert.Equal(workspace + "/src/app/main.cpp", app.Window.Find(".pvsgrid tbody td:nth-child(4)").TextContent.Trim());
@@ -128,7 +97,7 @@ public class ReportTabTests
 	[Fact]
 	public async Task RowsFollowCategoryStatusSeverityAndQuickFiltersWithInvertMarker()
 	{
-		await using var app = await StartWithReport(NewWorkspace(), "report.plog");
+		await using var app = (await Start()).OpenWorkspace(NewWorkspace()).OpenReport("report.plog");
 		app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
 
 		Select(app, 0, "MISRA C 2023");
@@ -139,7 +108,7 @@ public class ReportTabTests
 		Select(app, 1, "False positive");
 		app.Window.WaitForAssertion(() => Assert.Equal(["V814"], Codes(app)));
 
-		Open(app, "report.sarif");
+		app.OpenReport("report.sarif");
 		Select(app, 0, "External tools");
 		Select(app, 1, "Any");
 		app.Window.WaitForAssertion(() => Assert.Equal(["L001", "L002"], Codes(app)));
@@ -168,12 +137,12 @@ public class ReportTabTests
 	{
 		var workspace = NewWorkspace();
 		var configHome = TestData.NewFolder();
-		await using (var app = await StartWithReport(workspace, "absolute.plog", configHome))
+		await using (var app = (await Start(configHome)).OpenWorkspace(workspace).OpenReport("absolute.plog"))
 		{
 			app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
 			app.Window.Find(".pvsgrid tbody tr").Click();
 			app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp"], EditorTabs(app)));
-			Assert.Equal("V501", Warnings(app).ActiveWarning.Code);
+			Assert.Equal("V501", app.Warnings.ActiveWarning.Code);
 			Assert.Contains("main.cpp 10", app.Window.Find(".markup-panel").TextContent);
 
 			app.Window.FindAll(".editor-line-navigation-widget button")[2].Click();
@@ -183,7 +152,7 @@ public class ReportTabTests
 			app.Window.Find(".pvsgrid tbody tr a").Click();
 			app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp", "util.h [ID:1]", "V501"], EditorTabs(app)));
 			Assert.Contains("Online documentation: V501", EditorText(app));
-			Assert.Equal([workspace + "/src/app/main.cpp"], State(app).ReportTabs);
+			Assert.Equal([workspace + "/src/app/main.cpp"], app.State.ReportTabs);
 			app.Window.WaitForAssertion(() => Assert.Contains("main.cpp", File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(5));
 		}
 
@@ -200,7 +169,7 @@ public class ReportTabTests
 	public async Task RelativePathIsResolvedWithSourceTreeRootOrAsksForIt()
 	{
 		var workspace = NewWorkspace();
-		await using var app = await StartWithReport(workspace, "marker.plog");
+		await using var app = (await Start()).OpenWorkspace(workspace).OpenReport("marker.plog");
 		app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
 
 		app.Window.Find(".pvsgrid tbody tr").Click();
@@ -209,31 +178,31 @@ public class ReportTabTests
 		app.Window.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Cancel").Click();
 		Assert.Empty(EditorTabs(app));
 
-		await app.Window.InvokeAsync(() => State(app).ChangeSourceTreeRoot(workspace));
+		await app.Window.InvokeAsync(() => app.State.ChangeSourceTreeRoot(workspace));
 		app.Window.Find(".pvsgrid tbody tr").Click();
 		app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp"], EditorTabs(app)));
-		Assert.Equal(workspace + "/src/app/main.cpp", State(app).ReportTabs.Single());
+		Assert.Equal(workspace + "/src/app/main.cpp", app.State.ReportTabs.Single());
 	}
 
 	[Fact]
 	public async Task RowMenuAndHotkeyCopyTheWarningAndItsLinkAndToggleFavorite()
 	{
-		await using var app = await StartWithReport(NewWorkspace(), "report.plog");
+		await using var app = (await Start()).OpenWorkspace(NewWorkspace()).OpenReport("report.plog");
 		app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
-		var warning = Warnings(app).Warnings.Single(w => w.Code == "V501");
+		var warning = app.Warnings.Warnings.Single(w => w.Code == "V501");
 
 		app.Window.Find(".pvsgrid tbody tr .mud-menu button").Click();
-		ClickMenuItem(app, "Copy");
+		app.ClickMenuItem("Copy");
 		app.Window.WaitForAssertion(() => Assert.Equal(warning.GetInfo(), Electron.Clipboard.Written?.Text));
 		app.Window.Find(".pvsgrid tbody tr .mud-menu button").Click();
-		ClickMenuItem(app, "Copy documentation link");
+		app.ClickMenuItem("Copy documentation link");
 		app.Window.WaitForAssertion(() => Assert.Equal(warning.GetCodeLink(), Electron.Clipboard.Written?.Text));
 
 		app.Window.Find(".pvsgrid tbody tr .mud-menu button").Click();
-		ClickMenuItem(app, "Add to favorites");
+		app.ClickMenuItem("Add to favorites");
 		app.Window.WaitForAssertion(() => Assert.True(warning.Favorite));
 		app.Window.Find(".pvsgrid tbody tr .mud-menu button").Click();
-		ClickMenuItem(app, "Remove from favorites");
+		app.ClickMenuItem("Remove from favorites");
 		app.Window.WaitForAssertion(() => Assert.False(warning.Favorite));
 
 		// grid hotkeys: arrow down selects the next row, Ctrl+C copies it (keydown-listener.js calls OnHotkey)
@@ -247,23 +216,23 @@ public class ReportTabTests
 	[Fact]
 	public async Task StatisticsCountOpensTheGridFilteredAndHistoryLinkFindsTheWarning()
 	{
-		await using var app = await StartWithReport(NewWorkspace(), "report.json");
+		await using var app = (await Start()).OpenWorkspace(NewWorkspace()).OpenReport("report.json");
 		app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
 
 		app.Window.WaitForAssertion(() => app.Window.FindAll(".statistics-table tr").First(r => r.TextContent.Contains("MISRA C 2023")).QuerySelector(".mud-chip")!.Click());
 		app.Window.WaitForAssertion(() => Assert.Equal(["V2575"], Codes(app)));
-		Assert.Equal(WarningStatusType.Undefined, State(app).GridStatus);
+		Assert.Equal(WarningStatusType.Undefined, app.State.GridStatus);
 
-		var warning = Warnings(app).Warnings.Single(w => w.Code == "V501");
+		var warning = app.Warnings.Warnings.Single(w => w.Code == "V501");
 		await app.Window.InvokeAsync(() =>
 		{
 			warning.ChangeStatus(WarningStatusType.Wontfix, "tester");
-			Warnings(app).NotifyWarningUpdated(null, warning);
+			app.Warnings.NotifyWarningUpdated(null, warning);
 		});
-		Click(app, "a.mud-link", a => a.TextContent.Contains("Identical sub-expressions"));
+		app.Click("a.mud-link", a => a.TextContent.Contains("Identical sub-expressions"));
 		app.Window.WaitForAssertion(() => Assert.Equal("V501", app.Window.Find(".pvsgrid-selected-row td:nth-child(2)").TextContent.Trim()));
-		Assert.Equal(warning, Warnings(app).ActiveWarning);
-		Assert.Null(State(app).GridStatus);
+		Assert.Equal(warning, app.Warnings.ActiveWarning);
+		Assert.Null(app.State.GridStatus);
 	}
 
 	[Theory]
@@ -271,7 +240,7 @@ public class ReportTabTests
 	[InlineData("broken.sarif")]
 	public async Task UnreadableReportShowsLoadingErrorAndKeepsTheOpenReport(string report)
 	{
-		await using var app = await StartWithReport(NewWorkspace(), "report.plog");
+		await using var app = (await Start()).OpenWorkspace(NewWorkspace()).OpenReport("report.plog");
 		app.Window.FindAll(".workspace-panel-treeitem .mud-treeview-item-content").First(e => e.TextContent.Trim() == report).DoubleClick();
 
 		app.Window.WaitForAssertion(() => Assert.Contains("Could not load the EVBENOR-Studio log.", app.Window.Find(".mud-dialog").TextContent));

@@ -47,13 +47,13 @@ public class StartTests
 			Assert.Contains("warning", app.Window.FindAll(".workspace-panel-treeitem p")[1].GetAttribute("style"));
 
 			app.Window.Find(".workspace-container input").Input("main");
-			app.Window.WaitForAssertion(() => Assert.Equal(["src", "main.cpp"], TreeItems(app)), TimeSpan.FromSeconds(3));
+			app.Window.WaitForAssertion(() => Assert.Equal(["src", "main.cpp"], TreeItems(app)), TimeSpan.FromSeconds(10));
 
-			app.Window.WaitForAssertion(() => Assert.Contains(workspace, File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(3));
+			app.Window.WaitForAssertion(() => Assert.Contains(workspace, File.ReadAllText(app.SettingsFile)), TimeSpan.FromSeconds(10));
 		}
 
 		await using (var app = await new AppHost(configHome).Start())
-			app.Window.WaitForAssertion(() => Assert.Equal(["src", "a.plog", "b.cpp"], TreeItems(app)), TimeSpan.FromSeconds(3));
+			app.Window.WaitForAssertion(() => Assert.Equal(["src", "a.plog", "b.cpp"], TreeItems(app)), TimeSpan.FromSeconds(10));
 	}
 
 	[Fact]

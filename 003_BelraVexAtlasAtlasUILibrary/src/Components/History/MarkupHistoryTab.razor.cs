@@ -152,7 +152,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 			}
 
 			List<WarningAction> list = WarningsManager.Warnings
-				.SelectMany(w => w.Actions)
+				.SelectMany(w => w.Actions.Where(a => !a.State.Equals(EntityStateType.Deleted)))
 				.Where(GetWhereQuery(filteredWarnings).Compile())
 				.ToList();
 

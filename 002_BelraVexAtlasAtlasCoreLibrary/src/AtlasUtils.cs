@@ -449,7 +449,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             return totalSlicedBatches;
         }
 
-        public static string GenerateSha1(string input) => GenerateSha1(System.Text.Encoding.UTF8.GetBytes(input));
+        public static string GenerateSha1(string input) => GenerateSha1(System.Text.Encoding.ASCII.GetBytes(input));
 
         public static string GenerateSha1(byte[] inputBytes) => Convert.ToHexString(SHA1.HashData(inputBytes));
 
@@ -473,7 +473,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
 
         public static string GenerateSha256(byte[] inputBytes) => Convert.ToHexString(SHA256.HashData(inputBytes));
 
-        public static string GenerateMd5(string input) => GenerateMd5(System.Text.Encoding.UTF8.GetBytes(input));
+        public static string GenerateMd5(string input) => GenerateMd5(System.Text.Encoding.ASCII.GetBytes(input));
 
         public static string GenerateMd5(byte[] inputBytes) => Convert.ToHexString(MD5.HashData(inputBytes));
 

@@ -459,7 +459,9 @@ public partial class ReportTab<TWarningsHelper, TErrorsPage, TDocumentationPage>
 			{ x => x.Code, code }
 		});
 		if (result.Canceled || result.Data is not ValueTuple<List<AtlasWarning>, WarningStatusType, string>(var warnings, var status, var comment))
+		{
 			return;
+		}
 
 		foreach (var fitWarning in warnings)
 		{
@@ -468,7 +470,9 @@ public partial class ReportTab<TWarningsHelper, TErrorsPage, TDocumentationPage>
 		}
 
 		if (await saveFunc(GridSaveOption.JustSave, false))
+		{
 			snackbar.AddSuccessSnack(localizer.GetLocalizedSuccessfulChangingWarningsByCount(warnings.Count));
+		}
 		WarningsManager.NotifyWarningsUpdated();
 	}
 

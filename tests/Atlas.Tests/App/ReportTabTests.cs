@@ -166,6 +166,24 @@ public class ReportTabTests
 	}
 
 	[Fact]
+	public async Task AnotherReportClosesThePreviousEditorTabsSoItsFilesAreReadAfresh()
+	{
+		var workspace = NewWorkspace();
+		File.Copy(Path.Combine(workspace, "absolute.plog"), Path.Combine(workspace, "again.plog"));
+		await using var app = (await Start()).OpenWorkspace(workspace).OpenReport("absolute.plog");
+		app.Window.WaitForAssertion(() => Assert.Equal(["V501"], Codes(app)));
+		app.Window.Find(".pvsgrid tbody tr").Click();
+		app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp"], EditorTabs(app)));
+
+		File.Delete(Path.Combine(workspace, "src", "app", "main.cpp"));
+		app.OpenReport("again.plog");
+		app.Window.WaitForAssertion(() => Assert.Empty(EditorTabs(app)));
+		Assert.Empty(app.State.ReportTabs);
+		app.Window.Find(".pvsgrid tbody tr").Click();
+		app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp [ID:1]"], EditorTabs(app)));
+	}
+
+	[Fact]
 	public async Task RelativePathIsResolvedWithSourceTreeRootOrAsksForIt()
 	{
 		var workspace = NewWorkspace();

@@ -221,6 +221,12 @@ public partial class ReportTab<TWarningsHelper, TErrorsPage, TDocumentationPage>
 	private async void OnWarningsReplaced(object sender, WarningsLoadingArgs args)
 	{
 		selectedWarning = null;
+		if (!args.BySettings && editorTabs.Count > 0)
+		{
+			// the tabs of the previous report: its files are read afresh from the new report's source
+			await InvokeAsync(() => CloseTabs(null));
+		}
+
 		FilterRows();
 		if (args.FilterWarningID is int defaultOrder)
 		{

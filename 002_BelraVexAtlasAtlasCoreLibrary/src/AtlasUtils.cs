@@ -440,7 +440,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             List<List<T>> totalSlicedBatches = [];
             for (int i = 0; i < actualTotalBatchCount; i++)
             {
-                var startIndex = i * internalBatchCount;
+                var startIndex = Math.Min(i * internalBatchCount, items.Count);
                 var endIndex = Math.Min((i + 1) * internalBatchCount, items.Count);
                 var slicedBatch = items.Slice(startIndex, endIndex - startIndex);
                 totalSlicedBatches.AddRange([slicedBatch]);

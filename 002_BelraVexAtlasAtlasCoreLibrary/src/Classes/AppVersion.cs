@@ -3,7 +3,7 @@ using System.Reflection;
 namespace BelraVex.Atlas.AtlasCoreLibrary.Classes;
 
 /// <summary>
-/// Provides static access to application version information from the executing assembly.
+/// Provides static access to application version information from the program (entry) assembly.
 /// Centralizes version management and ensures consistent version reporting throughout the application.
 /// Extracts informational version and title metadata from the application assembly.
 /// </summary>

@@ -92,7 +92,8 @@ public class SarifReportReader : ReportReaderBase<Result> {
                 } else if (errors?.Count > 0) {
                     errorWarnings.Add(result, errors);
                 }
-            } catch (Exception) {
+            } catch (Exception e) {
+                errorWarnings.Add(result, [e.Message]);
             }
         }
 

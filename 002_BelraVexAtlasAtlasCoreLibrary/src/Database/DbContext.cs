@@ -33,13 +33,14 @@ public class DbContext : DataContext
 
     public static DbContext? Create(string filePath, bool writeMode = false)
     {
+        DbContext? context = null;
         try
         {
             if (writeMode && !File.Exists(filePath))
                 throw new FileNotFoundException(filePath);
 
             var connectionString = AtlasUtils.GetDbConnectionString(filePath);
-            var context = new DbContext(connectionString);
+            context = new DbContext(connectionString);
 
             var tableOptions = TableOptions.CreateIfNotExists | TableOptions.DropIfExists;
 
@@ -54,6 +55,7 @@ public class DbContext : DataContext
         catch (Exception exc)
         {
             Console.WriteLine(exc.ToString());
+            context?.Dispose();
             return null;
         }
     }

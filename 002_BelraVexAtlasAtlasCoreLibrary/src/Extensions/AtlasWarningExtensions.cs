@@ -84,9 +84,9 @@ public static class AtlasWarningExtensions
         warning.AnalyzerTypes &= ~type;
     }
 
-    public static void HasAnalyzerType(this AtlasWarning warning, WarningAnalyzerType type)
+    public static bool HasAnalyzerType(this AtlasWarning warning, WarningAnalyzerType type)
     {
-        _ = warning.AnalyzerTypes.HasFlag(type);
+        return warning.AnalyzerTypes.HasFlag(type);
     }
 
     public static bool ChangeFavorite(this AtlasWarning warning, bool value)

@@ -1,4 +1,5 @@
 using System.Net;
+using BelraVex.Atlas.AtlasCoreLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary.Extensions;
 using BelraVex.Atlas.AtlasCoreLibrary.Types;
@@ -148,6 +149,9 @@ public class StatisticsAndExportTests
 		Export(app, "General analysis", "sarif", Path.Combine(workspace, "absolute.sarif"));
 		location = (await Sarif("absolute.sarif"))[0].Locations[0].PhysicalLocation.ArtifactLocation;
 		Assert.Equal((new Uri($"{workspace}/src/app/main.cpp"), (string?)null), (location.Uri, location.UriBaseId));
+
+		// The export's batches hold every warning once, also where rounding leaves the last batches empty.
+		Assert.Equal(Enumerable.Range(1, 7), Enumerable.Range(1, 7).ToList().GetBatchesByTotalCount(5, 1).SelectMany(b => b));
 	}
 
 	[Fact]

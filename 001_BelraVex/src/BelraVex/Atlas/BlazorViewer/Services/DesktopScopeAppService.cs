@@ -211,6 +211,15 @@ public partial class DesktopScopeAppService : IScopeAppService, IAsyncDisposable
 
         dotNetReference?.Dispose();
 
+        var window = ElectronApp.MainWindow;
+
+        if (window is not null)
+        {
+            window.OnMaximize -= OnMaximizeChanged;
+            window.OnUnmaximize -= OnMaximizeChanged;
+            window.OnResize -= OnResized;
+        }
+
         _userContainer.LanguageChanged -= ConfigureMainMenu;
     }
 }

@@ -55,12 +55,11 @@ public class DesktopUserSettingsManager : UserSettingsManagerBase<DesktopUserSet
         {
             var settingsText = ((IUserSettings)Settings).Serialize();
 
-            if (File.Exists(SettingsFilePath))
-                File.Delete(SettingsFilePath);
-            else
+            if (!File.Exists(SettingsFilePath))
                 Directory.CreateDirectory(Path.GetDirectoryName(SettingsFilePath)!);
 
-            File.WriteAllText(SettingsFilePath, settingsText);
+            File.WriteAllText(SettingsFilePath + ".tmp", settingsText);
+            File.Move(SettingsFilePath + ".tmp", SettingsFilePath, true);
         }
         catch { }
 

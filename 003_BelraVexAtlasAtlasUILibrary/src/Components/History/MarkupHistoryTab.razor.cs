@@ -30,6 +30,8 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 		private IUserContainer userContainer { get; set; } = default!;
 		[Inject]
 		private PVSMapManager pvsmapManager { get; set; } = default!;
+		[Inject]
+		private AtlasDialogService dialogService { get; set; } = default!;
 
 		[CascadingParameter]
 		public IWorkspaceContainer WorkspaceContainer { get; set; } = null!;
@@ -97,8 +99,13 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				totalCount = 0;
+				if (ReportStateContainer.IsPVSMapLoaded)
+				{
+					await dialogService.AlertIfError(e);
+				}
 			}
 			finally
 			{

@@ -33,7 +33,7 @@ public partial class DesktopUserSettings : IUserSettings
         set
         {
             var resultName = UIUtils.ValidateUserName(value);
-            userName = resultName.Substring(0, Math.Min(30, resultName.Length));
+            userName = resultName.Substring(0, Math.Min(UIConsts.UsernameMaxLength, resultName.Length));
         }
     }
 
@@ -50,7 +50,7 @@ public partial class DesktopUserSettings : IUserSettings
             }
 
             var resultValue = value.Trim();
-            basePath = resultValue.Substring(0, Math.Min(1000, resultValue.Length));
+            basePath = resultValue.Substring(0, Math.Min(UIConsts.LargeInputMaxLength, resultValue.Length));
         }
     }
     
@@ -67,7 +67,7 @@ public partial class DesktopUserSettings : IUserSettings
             }
 
             var resultValue = value.Trim();
-            sourceTreeRoot = resultValue.Substring(0, Math.Min(1000, resultValue.Length));
+            sourceTreeRoot = resultValue.Substring(0, Math.Min(UIConsts.LargeInputMaxLength, resultValue.Length));
         }
     }
 

@@ -14,8 +14,8 @@ public static class ElectronApp
     BrowserWindow window = await Electron.WindowManager.CreateWindowAsync(
       new BrowserWindowOptions()
       {
-        Width = 1200,
-        Height = 800,
+        Width = ViewerConsts.AppDefaultWidth,
+        Height = ViewerConsts.AppDefaultHeight,
         Show = false,
         
         WebPreferences = new WebPreferences()

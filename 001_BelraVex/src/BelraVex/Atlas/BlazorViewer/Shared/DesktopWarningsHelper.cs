@@ -486,7 +486,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 						flag = true;
 						++notFilesCount;
 
-						if (errorPaths.Count < 5)
+						if (errorPaths.Count < ViewerConsts.EVBENORMapSavingMaxFileNotFoundErrorsCount)
 						{
 							errorPaths.Add(normalized);
 						}
@@ -498,7 +498,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 						flag = true;
 						++notSourceTreeRootCount;
 
-						if (errorSTRPaths.Count < 5)
+						if (errorSTRPaths.Count < ViewerConsts.EVBENORMapSavingMaxFileNotFoundErrorsCount)
 						{
 							errorSTRPaths.Add(normalized);
 						}
@@ -552,12 +552,12 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 		private async Task<string> OpenSaveEVBENORMapDialog()
 		{
-			var tuples = new List<(string[], string)>([(new[] { ".pvsmap".Trim('.') }, "EVBENOR-Studio Map files")]);
+			var tuples = new List<(string[], string)>([(new[] { AtlasConsts.PVSMapExtension.Trim('.') }, "EVBENOR-Studio Map files")]);
 
 			return await osInteractiveProvider.SelectSaveFile(
 				tuples,
 				Path.ChangeExtension(Path.GetFileNameWithoutExtension(ReportStateContainer.PVSReportFilePath),
-					".pvsmap"));
+					AtlasConsts.PVSMapExtension));
 		}
 	}
 }

@@ -167,7 +167,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
                     AddText(b, 1, p => p.AddContent(0, path), Typo.caption);
                 }
 
-                if ( totalCount > 5 ) {
+                if ( totalCount > ViewerConsts.EVBENORMapSavingMaxFileNotFoundErrorsCount ) {
                     AddText(b, 2, p => p.AddContent(0, "..."), Typo.caption);
                 }
             };

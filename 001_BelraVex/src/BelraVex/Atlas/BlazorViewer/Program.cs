@@ -32,7 +32,7 @@ public class Program
     {
         UIMeta.IsDesktop = true;
 
-        var main = WebApplication.CreateBuilder(args);
-        await main.ConfigureBuilderAndRun(args);
+        var builder = WebApplication.CreateBuilder(args);
+        await builder.ConfigureBuilderAndRun(args);
     }
 }

@@ -63,7 +63,6 @@ public static class Startup
         services.AddMudServices(config =>
         {
             config.SnackbarConfiguration.PositionClass = MudBlazor.Defaults.Classes.Position.BottomCenter;
-            config.SnackbarConfiguration.PreventDuplicates = false;
             config.SnackbarConfiguration.NewestOnTop = false;
             config.SnackbarConfiguration.ShowCloseIcon = true;
             config.SnackbarConfiguration.VisibleStateDuration = 3000;
@@ -97,11 +96,11 @@ public static class Startup
         services.AddScoped(typeof(Microsoft.Extensions.Localization.IStringLocalizer<>), typeof(CustomStringLocalizer<>));
 
         services.AddScoped<JsAnchorClickProvider>();
-        services.AddScoped<AtlasUILibrary.Services.JS.JsUtilitiesProvider>();
+        services.AddScoped<JsUtilitiesProvider>();
         services.AddScoped<JsBeforeUnloadProvider>();
         services.AddScoped<JsPVSComponentProvider>();
-        services.AddScoped<BlazorViewer.Services.JS.JsWorkspacePanelProvider>();
-        services.AddScoped<AtlasUILibrary.Services.JS.JsMarkupPanelProvider>();
+        services.AddScoped<JsWorkspacePanelProvider>();
+        services.AddScoped<JsMarkupPanelProvider>();
         services.AddScoped<JsKeydownListeningProvider>();
         services.AddScoped<DesktopUserSettingsManager>();
         services.AddSingleton<DocumentationStorage>();

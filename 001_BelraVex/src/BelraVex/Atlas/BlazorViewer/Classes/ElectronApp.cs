@@ -11,7 +11,7 @@ public static class ElectronApp
   
   public static async Task ConfigureElectron()
   {
-    BrowserWindow window = await Electron.WindowManager.CreateWindowAsync(
+    MainWindow = await Electron.WindowManager.CreateWindowAsync(
       new BrowserWindowOptions()
       {
         Width = ViewerConsts.AppDefaultWidth,
@@ -26,8 +26,6 @@ public static class ElectronApp
         },
       }, 
       "http://localhost");
-
-    MainWindow = window;
 
     ConfigureWindowEvents();
     

@@ -24,10 +24,8 @@ public class DesktopCSVReportCreator(
         AtlasUILibrary.Classes.LoadingCircleParameters loadingParameters,
         CancellationToken token)
     {
-        var writer = new StreamWriter(filePath, new UTF8Encoding(true), new FileStreamOptions
-            { Mode = FileMode.Create, Access = FileAccess.Write });
-
-        using (writer)
+        using (var writer = new StreamWriter(filePath, new UTF8Encoding(true), new FileStreamOptions
+            { Mode = FileMode.Create, Access = FileAccess.Write }))
         {
             await Task.Run(async () =>
             {

@@ -20,12 +20,11 @@ public class DesktopOSInteractiveProvider(LocalOSProvider osProvider)
 
         var window = Electron.WindowManager.BrowserWindows.First();
 
-        var filesPath = await Electron.Dialog.ShowSaveDialogAsync(window, new()
+        return await Electron.Dialog.ShowSaveDialogAsync(window, new()
         {
             Filters = fileFilters,
             DefaultPath = defaultPath
         });
-        return filesPath;
     }
 
     /// <inheritdoc />
@@ -70,8 +69,6 @@ public class DesktopOSInteractiveProvider(LocalOSProvider osProvider)
     /// <inheritdoc />
     public async Task<bool> Download(string filePath, byte[] bytes)
     {
-        var result = await osProvider.WriteFile(filePath, bytes);
-
-        return result;
+        return await osProvider.WriteFile(filePath, bytes);
     }
 }

@@ -36,12 +36,12 @@ public class DesktopUserSettingsManager : UserSettingsManagerBase<DesktopUserSet
         {
             try
             {
-                var strings = File.ReadAllText(SettingsFilePath);
+                var text = File.ReadAllText(SettingsFilePath);
 
-                if (string.IsNullOrEmpty(strings) || strings.Equals("{}"))
+                if (string.IsNullOrEmpty(text) || text.Equals("{}"))
                     return Task.FromResult<DesktopUserSettings?>(null);
 
-                return Task.FromResult(JsonConvert.DeserializeObject<DesktopUserSettings>(strings));
+                return Task.FromResult(JsonConvert.DeserializeObject<DesktopUserSettings>(text));
             }
             catch { }
         }

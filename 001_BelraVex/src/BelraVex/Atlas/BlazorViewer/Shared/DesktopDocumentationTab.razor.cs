@@ -81,12 +81,11 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
         protected async override Task OnParametersSetAsync()
         {
-            if (this.Tab is null) return;
-            var tab = Tab;
+            if (Tab is null) return;
 
-            if (!tab.Processed)
+            if (!Tab.Processed)
             {
-                await ProcessTab(tab);
+                await ProcessTab(Tab);
             }
         }
 
@@ -94,10 +93,9 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
         {
             DocTabInfo tabInfo = null;
 
-            string code;
-            if (UIUtils.TryParseDiagnosticCode(tab.Code, out code))
+            if (UIUtils.TryParseDiagnosticCode(tab.Code, out _))
             {
-                string html = ReportStateContainer.GetDiagnosticHtml(this.documentationStorage, this.userContainer.Language, tab.Code);
+                string html = ReportStateContainer.GetDiagnosticHtml(documentationStorage, userContainer.Language, tab.Code);
 
                 tabInfo = new DocTabInfo
                 {
@@ -107,7 +105,6 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
                 if (!string.IsNullOrEmpty(html))
                 {
-                    tabInfo.Html = html;
                     tab.Description = UIUtils.ParseTitleFromHtml(html);
                     tab.Internal = true;
                 }

@@ -311,7 +311,6 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 				});
 			}
 
-			// ReSharper disable once ConvertToLocalFunction
 			var error = await evbenorMapManager.Update(
 				ReportStateContainer,
 				warningsToUpdate,
@@ -472,18 +471,16 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 				foreach (var position in warning.Positions)
 				{
 					var normalized = position.GetNormalizedFilePath(sourceTreeRoot, basePath);
-					var added = checkedPaths.Add(normalized);
-
-					if (!added)
+					if (!checkedPaths.Add(normalized))
 					{
 						continue;
 					}
 
-					var flag = false;
+					var hasError = false;
 
 					if (option.Equals(GridSaveOption.WithSourceFiles) && !File.Exists(normalized))
 					{
-						flag = true;
+						hasError = true;
 						++notFilesCount;
 
 						if (errorPaths.Count < ViewerConsts.EVBENORMapSavingMaxFileNotFoundErrorsCount)
@@ -495,7 +492,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 					// ReSharper disable once InvertIf
 					if (!normalized.StartsWith(sourceTreeRoot))
 					{
-						flag = true;
+						hasError = true;
 						++notSourceTreeRootCount;
 
 						if (errorSTRPaths.Count < ViewerConsts.EVBENORMapSavingMaxFileNotFoundErrorsCount)
@@ -504,7 +501,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 						}
 					}
 
-					if (!flag)
+					if (!hasError)
 					{
 						++okPathsCount;
 					}
@@ -513,7 +510,6 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 			if (notFilesCount > 0 || notSourceTreeRootCount > 0)
 			{
-				// ReSharper disable once ConvertToUsingDeclaration
 				var reply = await dialogService.Request<EVBENORLogSavingFilesNotFound>(
 					new DialogParameters<EVBENORLogSavingFilesNotFound>
 					{
@@ -552,10 +548,10 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
 		private async Task<string> OpenSaveEVBENORMapDialog()
 		{
-			var tuples = new List<(string[], string)>([(new[] { AtlasConsts.PVSMapExtension.Trim('.') }, "EVBENOR-Studio Map files")]);
+			var filters = new List<(string[], string)>([(new[] { AtlasConsts.PVSMapExtension.Trim('.') }, "EVBENOR-Studio Map files")]);
 
 			return await osInteractiveProvider.SelectSaveFile(
-				tuples,
+				filters,
 				Path.ChangeExtension(Path.GetFileNameWithoutExtension(ReportStateContainer.PVSReportFilePath),
 					AtlasConsts.PVSMapExtension));
 		}

@@ -19,7 +19,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
         private string reportType;
 
-        [CascadingParameter] public MudBlazor.IMudDialogInstance Dialog { get; set; }
+        [CascadingParameter] public IMudDialogInstance Dialog { get; set; }
 
         [Parameter]
         [EditorRequired]
@@ -33,7 +33,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
             {
                 dialogContent.OpenComponent<MudStack>(3);
                 dialogContent.AddComponentParameter(4, "Class", "mt-5");
-                dialogContent.AddComponentParameter(5, "AlignItems", (AlignItems?)AlignItems.Center);
+                dialogContent.AddComponentParameter(5, "AlignItems", AlignItems.Center);
                 dialogContent.AddAttribute(6, "ChildContent", (RenderFragment)(stackContent =>
                 {
                     stackContent.OpenComponent<MudText>(7);
@@ -138,7 +138,7 @@ namespace BelraVex.Atlas.BlazorViewer.Shared
 
         protected override void OnParametersSet()
         {
-            this.reportType = localizer.GetReportTypeName(this.ReportStateContainer.PVSReportFilePath);
+            reportType = localizer.GetReportTypeName(ReportStateContainer.PVSReportFilePath);
         }
     }
 }

@@ -5,6 +5,7 @@ using BelraVex.Atlas.AtlasUILibrary.Services;
 using BelraVex.Atlas.AtlasUILibrary.Services.Localization;
 
 using BelraVex.Atlas.BlazorViewer.Interfaces.Services;
+using BelraVex.Atlas.BlazorViewer.Services;
 
 namespace BelraVex.Atlas.BlazorViewer.Layout.General;
 
@@ -19,7 +20,7 @@ public partial class Routes
     [Inject]
     private AtlasSnackbar snackbar { get; set; } = default!;
     [Inject]
-    private BlazorViewer.Services.DesktopUserSettingsManager userSettingsManager { get; set; } = default!;
+    private DesktopUserSettingsManager userSettingsManager { get; set; } = default!;
 
     private bool loaded;
 
@@ -30,8 +31,8 @@ public partial class Routes
     protected override void OnInitialized()
     {
         warningsManager = new WarningsManager();
-        workspaceContainer = new BlazorViewer.Services.DesktopWorkspaceContainer(userSettingsManager);
-        reportStateContainer = new BlazorViewer.Services.DesktopReportStateContainer(warningsManager,
+        workspaceContainer = new DesktopWorkspaceContainer(userSettingsManager);
+        reportStateContainer = new DesktopReportStateContainer(warningsManager,
             userSettingsManager, viewerUserContainer, workspaceContainer);
     }
 

@@ -144,17 +144,17 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         /// <summary>
         /// Cистемное наименование "Важности" действия(Rating)
         /// </summary>
-        public const int WarningSeverityActionDescriminatorId = 1;
+        public const int WarningSeverityActionDiscriminatorId = 1;
 
         /// <summary>
         /// Cистемное наименование "Статус" действия (Marking)
         /// </summary>
-        public const int WarningStatusActionDescriminatorId = 2;
+        public const int WarningStatusActionDiscriminatorId = 2;
 
         /// <summary>
         /// Cистемное наименование "Комментарий" действия (Commenting)
         /// </summary>
-        public const int WarningCommentActionDescriminatorId = 3;
+        public const int WarningCommentActionDiscriminatorId = 3;
 
         /// <summary>
         /// Англоязычная культура (США)

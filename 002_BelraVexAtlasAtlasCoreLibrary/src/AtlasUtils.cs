@@ -21,10 +21,10 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
     {
         static bool _isWindows = OperatingSystem.IsWindows();
 
-        [GeneratedRegex(@"MISRA\W(?<lang>C|CPP|C\+\+)(?:\W(?<year>\d{4}))?(?:\W(?<type>Dir|Rule))?\W(?<first>\d+)\W(?<second>\d+)(\W(?<third>\d+))?")]
+        [GeneratedRegex(AtlasConsts.SASTIdPrefixMISRA_Regex)]
         private static partial Regex MisraSASTIdRegex();
 
-        [GeneratedRegex(@"MISRA\W(C|CPP|C\+\+)(?:\W(\d{4}))?(?:\W[a-zA-Z]+)?\W\d+")]
+        [GeneratedRegex(AtlasConsts.SASTIdPrefixMISRA_RegexParsing)]
         private static partial Regex MisraSASTIdRegexParsing();
 
         /// <summary>
@@ -73,29 +73,29 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             return Path.GetRelativePath(relativeTo, path);
         }
 
-        public static string NormalizeMessageForSuppressFile(string aString, char replacementChar)
+        public static string NormalizeMessageForSuppressFile(string message, char replacementChar)
         {
-            var stringBuilder = new System.Text.StringBuilder(aString.Length);
+            var stringBuilder = new System.Text.StringBuilder(message.Length);
 
-            for (int i = 0; i < aString.Length; i++)
-                if (char.IsDigit(aString[i]))
+            for (int i = 0; i < message.Length; i++)
+                if (char.IsDigit(message[i]))
                 {
                     int j = i;
-                    for (; j < aString.Length && char.IsDigit(aString[j]); ++j) ;
+                    for (; j < message.Length && char.IsDigit(message[j]); ++j) ;
 
                     i = j - 1;
                     _ = stringBuilder.Append(replacementChar);
                 }
-                else if (char.IsWhiteSpace(aString[i]))
+                else if (char.IsWhiteSpace(message[i]))
                 {
                     int j = i;
-                    for (; j < aString.Length && char.IsWhiteSpace(aString[j]); ++j) ;
+                    for (; j < message.Length && char.IsWhiteSpace(message[j]); ++j) ;
 
                     i = j - 1;
                     _ = stringBuilder.Append(' ');
                 }
                 else
-                    _ = stringBuilder.Append(aString[i]);
+                    _ = stringBuilder.Append(message[i]);
 
 
             return stringBuilder.ToString();
@@ -233,10 +233,10 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
                             continue;
 
                         int? year = null;
-                        if (match.Groups.Count > 2 && int.TryParse(match.Groups[2].Value.ToString(), out var parsedYear))
+                        if (match.Groups.Count > 2 && int.TryParse(match.Groups[2].Value, out var parsedYear))
                             year = parsedYear;
 
-                        var isC = match.Groups[1].Value.ToString().Equals("C", StringComparison.OrdinalIgnoreCase);
+                        var isC = match.Groups[1].Value.Equals("C", StringComparison.OrdinalIgnoreCase);
 
                         currentAnalyzer = year == 2023
                             ? isC ? WarningAnalyzerType.MISRAC2023 : WarningAnalyzerType.MISRACpp2023
@@ -279,7 +279,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
                 {
                     ContractResolver = new AdvancedConditionalContractResolver(typeof(Warning), "AnalyzedSourceFiles", true),
                 }),
-                ".plog" => new PlogReportReaderReaderSettings(() => textReader),
+                AtlasConsts.PVSLogExtension => new PlogReportReaderReaderSettings(() => textReader),
                 _ => null
             };
         }
@@ -290,7 +290,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         public static bool IsReportFile(string filePath) =>
             IsPVSLogFile(filePath) || IsPVSMapFile(filePath) || IsPVSLogJsonFile(filePath) || IsExternalToolsReportFile(filePath);
 
-        public static bool IsPVSLogFile(string filePath) => ".plog".Equals(Path.GetExtension(filePath));
+        public static bool IsPVSLogFile(string filePath) => AtlasConsts.PVSLogExtension.Equals(Path.GetExtension(filePath));
         public static bool IsSarifFile(string filePath) => AtlasConsts.SarifExtension.Equals(Path.GetExtension(filePath));
         public static bool IsBinlogFile(string filePath) => AtlasConsts.BinlogExtension.Equals(Path.GetExtension(filePath));
         public static bool IsExternalToolsReportFile(string filePath) =>
@@ -298,13 +298,13 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
         public static bool IsPVSMapFile(string filePath) =>
             AtlasConsts.PVSMapExtension.Equals(Path.GetExtension(filePath));
         public static bool IsPVSLogJsonFile(string filePath) => AtlasConsts.PVSLogJsonExtension.Equals(Path.GetExtension(filePath)) &&
-            CheckKeywordsInFirstLines(filePath, "\"version\"", "\"warnings\"");
+            CheckKeywordsInFirstLines(filePath, AtlasConsts.PVSLogJsonVersionKey, AtlasConsts.PVSLogJsonWarningsKey);
 
         private static bool CheckKeywordsInFirstLines(string filePath, params IEnumerable<string> keywords)
         {
             try
             {
-                List<string>? firstLines = ReadFirstLines(filePath, 10);
+                List<string>? firstLines = ReadFirstLines(filePath, AtlasConsts.PVSLogJsonReadLinesCount);
                 string allLines = string.Join(Environment.NewLine, firstLines);
                 return keywords.All(allLines.Contains);
             }
@@ -344,29 +344,28 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
 
             try
             {
-                const string RemapRootPrefix = "|?|";
-                char[] Separators = [Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar];
+                char[] separators = [Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar];
 
                 List<string> allPaths = [];
 
-                string? pathRoot = fullPath.Contains(RemapRootPrefix)
-                            ? $"{RemapRootPrefix}/"
+                string? pathRoot = fullPath.Contains(AtlasConsts.SourceTreeRootMarker)
+                            ? $"{AtlasConsts.SourceTreeRootMarker}/"
                             : Path.GetPathRoot(fullPath);
                 var relativePath = GetRelativePath(pathRoot, fullPath);
 
                 if (!string.IsNullOrEmpty(pathRoot))
                     allPaths.Add(NormalizePath(pathRoot));
 
-                var paths = relativePath.Split(Separators);
+                var paths = relativePath.Split(separators);
                 for (int i = 0; i < paths.Length; i++)
                 {
-                    var st = Path.Combine(pathRoot, Path.Combine(paths.Take(i + 1).ToArray()));
-                    if (!string.IsNullOrEmpty(st))
+                    var subPath = Path.Combine(pathRoot, Path.Combine(paths.Take(i + 1).ToArray()));
+                    if (!string.IsNullOrEmpty(subPath))
                     {
                         if (!i.Equals(paths.Length - 1))
-                            allPaths.Add(NormalizePath($"{st}/"));
+                            allPaths.Add(NormalizePath($"{subPath}/"));
                         else
-                            allPaths.Add(NormalizePath(st));
+                            allPaths.Add(NormalizePath(subPath));
                     }
                 }
                 allPaths.Reverse();
@@ -485,8 +484,8 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
             if (lineByWarnings.Count.Equals(0))
                 return true;
 
-            var maxCodeAbove = lineByWarnings.Values.Max() + 1;
-            var lines = await osProvider.ReadFileToLine(filePath, maxCodeAbove, token);
+            var lastLineToRead = lineByWarnings.Values.Max() + 1;
+            var lines = await osProvider.ReadFileToLine(filePath, lastLineToRead, token);
             if (lines == null)
                 return false;
 
@@ -526,9 +525,9 @@ namespace BelraVex.Atlas.AtlasCoreLibrary
                 .ToList();
         }
 
-        public static string? GetSarifResultFileName(Result obj)
+        public static string? GetSarifResultFileName(Result result)
         {
-            Uri? uri = obj.Locations
+            Uri? uri = result.Locations
                 ?.FirstOrDefault()
                 ?.PhysicalLocation
                 ?.ArtifactLocation

@@ -74,24 +74,21 @@ public class AtlasWarning
     public string Message { get; set; }
     
     /// <summary>
-    /// Gets or sets the next warning code in sequence for navigation purposes.
-    /// Used for analysis traversal and to determine the subsequent warning in the current context.
+    /// Gets or sets the hash of the source line after the warning's line.
     /// </summary>
-    /// <value>Next warning's numeric code, or 0 if no next warning exists</value>
+    /// <value>Hash of the next line, or 0 if there is no such line</value>
     public uint CodeNext { get; set; }
     
     /// <summary>
-    /// Gets or sets the previous warning code in sequence for navigation purposes.
-    /// Used for analysis traversal and to determine the preceding warning in the current context.
+    /// Gets or sets the hash of the source line before the warning's line.
     /// </summary>
-    /// <value>Previous warning's numeric code, or 0 if no previous warning exists</value>
+    /// <value>Hash of the previous line, or 0 if there is no such line</value>
     public uint CodePrev { get; set; }
     
     /// <summary>
-    /// Gets or sets the current warning's numeric code for identification and cross-referencing.
-    /// Used when navigating between related warnings in the analysis workflow.
+    /// Gets or sets the hash of the warning's source line.
     /// </summary>
-    /// <value>Current warning's numeric code, or 0 if not specified</value>
+    /// <value>Hash of the warning's line, or 0 if not specified</value>
     public uint CodeCurrent { get; set; }
     
     /// <summary>

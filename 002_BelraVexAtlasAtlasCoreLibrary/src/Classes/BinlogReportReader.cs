@@ -33,22 +33,22 @@ public class BinlogReportReader : ReportReaderBase<Warning>
 		List<Warning> data, string reportName)
 	{
 		var warnings = new List<AtlasWarning>();
-		foreach (var bitem in data)
+		foreach (var binlogWarning in data)
 		{
-			var file = AtlasUtils.NormalizePath(bitem.File);
+			var file = AtlasUtils.NormalizePath(binlogWarning.File);
 			var warning = new AtlasWarning
 				{
 					DefaultOrder = warnings.Count + 1,
-					Code = bitem.Code,
-					Message = bitem.Text,
+					Code = binlogWarning.Code,
+					Message = binlogWarning.Text,
 					AnalyzerTypes = WarningAnalyzerType.ExternalTools,
 					Projects =
 					[
 						Path.GetFileNameWithoutExtension(file)
 					]
 				};
-			warning.ChangeStatus(GetStatus(bitem), updateModifiers: false);
-			warning.ChangeSeverity(GetSeverity(bitem), updateModifiers: false);
+			warning.ChangeStatus(GetStatus(binlogWarning), updateModifiers: false);
+			warning.ChangeSeverity(GetSeverity(binlogWarning), updateModifiers: false);
 
 			warnings.Add(warning);
 		}

@@ -28,7 +28,7 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 		var report = new AnalyzerReportWorkerFactories()
 				.CreateReportReaderFactory()
 			.Create(AtlasUtils.GetAnalyzerReportFormatByExtension(path, reader))
-				.Read(token) as List<IAnalyzerWarning> ?? [];
+				.Read(token);
 
 		return Task.FromResult(report.FindAll(w => !WarningIgnoreFilter(w)));
 	}
@@ -59,12 +59,12 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 			}
 		}
 		
-		//fix parse Order
+		// Warnings with a wrong order number are numbered after the highest one
 		if (wrongOrderWarnings.Count > 0)
 		{
-			var _maxOrderWarnings = warnings.Max(w => w.DefaultOrder);
+			var maxOrder = warnings.Max(w => w.DefaultOrder);
 			foreach (var warning in wrongOrderWarnings)
-				warning.DefaultOrder = ++_maxOrderWarnings;
+				warning.DefaultOrder = ++maxOrder;
 		}
 		
 		return (GetUniqueWarnings(warnings), failed);
@@ -114,7 +114,7 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 			Message = warning.Message,
 			Favorite = warning.Favorite,
 			FilePath = AtlasUtils.NormalizePath(warning.FileName),
-			Projects = warning.ProjectNames.Any() ? warning.ProjectNames.ToList() : [reportName ?? "Unknown"],
+			Projects = warning.ProjectNames.Any() ? warning.ProjectNames.ToList() : [reportName ?? AtlasConsts.DefaultProjectName],
 			CodeNext = warning.CodeNext,
 			CodePrev = warning.CodePrev,
 			CodeCurrent = warning.CodeCurrent,
@@ -154,7 +154,7 @@ public class PVSReportReader : ReportReaderBase<IAnalyzerWarning>
 		}
 
 		if (warning.CweId > 0)
-			atlasWarning.SASTValues.TryAdd(WarningAnalyzerType.CWE, [$"CWE-{warning.CweId}"]);
+			atlasWarning.SASTValues.TryAdd(WarningAnalyzerType.CWE, [$"{AtlasConsts.SASTIdPrefixCWE}{warning.CweId}"]);
 
 		foreach (var analyzerType in atlasWarning.SASTValues)
 		{

@@ -16,15 +16,15 @@ public class ReportReaderBase
 		var warningGroups = warnings.GroupBy(w => w.GetPrimaryKeyHash(true));
 		foreach (var warningGroup in warningGroups)
 		{
-			var temp = warningGroup.ToList();
-			var unique = temp.First();
+			var groupWarnings = warningGroup.ToList();
+			var unique = groupWarnings.First();
 			uniqueWarnings.Add(unique);
 			//Если у одного и того же предупрежденя указано несколько позиций, считаем как один и тот-же предупрежденеи
 			if (unique.Positions.Count > 0)
 			{
-				for (var index = 1; index < temp.Count; index++)
+				for (var index = 1; index < groupWarnings.Count; index++)
 				{
-					foreach (var project in temp[index].Projects)
+					foreach (var project in groupWarnings[index].Projects)
 					{
 						if (!unique.Projects.Contains(project))
 							unique.Projects.Add(project);

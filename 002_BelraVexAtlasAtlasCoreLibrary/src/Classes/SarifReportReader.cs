@@ -114,7 +114,7 @@ public class SarifReportReader : ReportReaderBase<Result> {
             rule.ShortDescription?.Text ?? string.Empty,
             rule.FullDescription?.Text ?? string.Empty,
             rule.HelpUri?.OriginalString ?? string.Empty,
-            rule.Tags?.Select(t => t)?.ToList() ?? [],
+            rule.Tags?.ToList() ?? [],
             rule.DefaultConfiguration != null ? GetSeverityByLevel(rule.DefaultConfiguration.Level) : null)
         )
         .ToList();
@@ -157,7 +157,7 @@ public class SarifReportReader : ReportReaderBase<Result> {
         };
         
         // The report name stands in as the project, or "Unknown" when it is null.
-        warning.Projects.Add(reportName ?? "Unknown");
+        warning.Projects.Add(reportName ?? AtlasConsts.DefaultProjectName);
         
         if (result.Locations?.Count > 0) {
             foreach (Location? resultLocation in result.Locations) {

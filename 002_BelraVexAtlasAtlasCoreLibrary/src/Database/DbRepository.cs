@@ -20,10 +20,8 @@ public class DbRepository<TEntity> : IDbRepository<TEntity>
     {
         return await AtlasCoreCommandExtensions.HandleCommand(async () =>
         {
-            var entityList = await context.GetQueryable<TEntity>()
+            return await context.GetQueryable<TEntity>()
                 .ToListAsync(token);
-
-            return entityList;
         });
     }
 
@@ -33,10 +31,8 @@ public class DbRepository<TEntity> : IDbRepository<TEntity>
     {
         return await AtlasCoreCommandExtensions.HandleCommand(async () =>
         {
-            var entityList = await context.GetQueryable(where)
+            return await context.GetQueryable(where)
                 .ToListAsync(token);
-
-            return entityList;
         });
     }
 

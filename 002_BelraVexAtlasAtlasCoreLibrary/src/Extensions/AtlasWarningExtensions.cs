@@ -8,14 +8,14 @@ public static class AtlasWarningExtensions
 {
     public static string GetInfo(this AtlasWarning warning)
     {
-        const char LINK_SYMBOL = ' ';
+        const char Separator = ' ';
         return warning.Positions.Count > 0
-            ? string.Join(LINK_SYMBOL, [
+            ? string.Join(Separator, [
                 warning.Code,
                 warning.Message,
                 warning.GetFileName(),
                 warning.Positions.First().LineNumber]).Trim()
-            : string.Join(LINK_SYMBOL, [
+            : string.Join(Separator, [
                 warning.Code,
                 warning.Message,
                 warning.GetFileName()]).Trim();
@@ -51,14 +51,14 @@ public static class AtlasWarningExtensions
 
     public static double GetMarkedUpPercent(this IEnumerable<AtlasWarning> warnings)
     {
-        double statusedCount = warnings.Count(r =>
+        double unmarkedCount = warnings.Count(r =>
             AtlasUtils.IsUnmarkedStatus(r.Status));
 
         int warningsCount = warnings.Count();
-        double notProcessedCount = warningsCount > 0 ?
-            statusedCount / warningsCount : 0;
+        double unmarkedShare = warningsCount > 0 ?
+            unmarkedCount / warningsCount : 0;
 
-        return 100 - (notProcessedCount * 100);
+        return 100 - (unmarkedShare * 100);
     }
 
     public static double GetProcessedPercent(this IEnumerable<AtlasWarning> warnings)
@@ -68,10 +68,8 @@ public static class AtlasWarningExtensions
 
         int allWarningsCount = warnings.Count();
 
-        var processedPercent = (allWarningsCount > 0 ?
+        return (allWarningsCount > 0 ?
             processedCount / allWarningsCount : 0) * 100;
-
-        return processedPercent;
     }
 
     public static void ApplyAnalyzerType(this AtlasWarning warning, WarningAnalyzerType type)
@@ -102,7 +100,7 @@ public static class AtlasWarningExtensions
 
     public static bool ChangeStatus(
         this AtlasWarning warning, WarningStatusType type,
-        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byqp = false,
+        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byQualityProfile = false,
         bool updateRelations = true, bool updateModifiers = true)
     {
         var equals = warning.Status.Equals(type);
@@ -116,7 +114,7 @@ public static class AtlasWarningExtensions
             Author = author,
             DbWarningId = warning.DbId,
             State = EntityStateType.Added,
-            AddedByQualityProfile = byqp
+            AddedByQualityProfile = byQualityProfile
         };
 
         if (updateRelations)
@@ -134,7 +132,7 @@ public static class AtlasWarningExtensions
     }
 
     public static bool ChangeSeverity(this AtlasWarning warning, WarningSeverityType type,
-        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byqp = false,
+        string author = AtlasConsts.PVSStudioUserName, bool force = false, bool byQualityProfile = false,
         bool updateRelations = true, bool updateModifiers = true)
     {
         var equals = warning.Severity.Equals(type);
@@ -148,7 +146,7 @@ public static class AtlasWarningExtensions
             Author = author,
             DbWarningId = warning.DbId,
             State = EntityStateType.Added,
-            AddedByQualityProfile = byqp
+            AddedByQualityProfile = byQualityProfile
         };
 
         if (updateRelations)

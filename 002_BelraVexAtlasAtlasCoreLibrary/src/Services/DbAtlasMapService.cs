@@ -105,7 +105,7 @@ public class DbAtlasMapService : IDbAtlasMapService
                 currentSize += fileSize;
 
                 // When adding this file exceeds the size limit for the current batch, move to the next batch
-                if (currentSize > 52428800)
+                if (currentSize > AtlasConsts.PVSMapSourceCodeSavingMaxBatchSizeBytes)
                 {
                     batches.Add([]);
                     currentBatch = batches.Last();
@@ -213,9 +213,9 @@ public class DbAtlasMapService : IDbAtlasMapService
         return await _warningAccess.DeleteMany(context, token, toDelete);
     }
 
-    public async Task<Exception> DeleteWarningsActions(DbContext context, IEnumerable<string> guids, CancellationToken token = default)
+    public async Task<Exception> DeleteWarningsActions(DbContext context, IEnumerable<string> warningIds, CancellationToken token = default)
     {
-        return await _warningActionAccess.DeleteWhere(context, w => guids.Contains(w.DbWarningId), token);
+        return await _warningActionAccess.DeleteWhere(context, w => warningIds.Contains(w.DbWarningId), token);
     }
     
     public async Task<Exception> DeleteAllWarningsActions(DbContext context, CancellationToken token = default)
@@ -247,7 +247,7 @@ public class DbAtlasMapService : IDbAtlasMapService
         }
 
         // Process batches
-        foreach (var batch in AtlasUtils.GetBatchesBySize(warnings, 50000))
+        foreach (var batch in AtlasUtils.GetBatchesBySize(warnings, AtlasConsts.PVSMapWarningSavingMaxBatchSizeCount))
         {
             var dbWarnings = batch.Select(r =>
                 new AtlasDbWarning(r, sourceTreeRoot, pathsRelativeTo, basePath)).ToList();

@@ -181,18 +181,18 @@ public class DesktopDbAtlasAsyncService : IDbAtlasMapAsyncService
             .ToDictionary(g => g.Key, g => g.ToList())), null);
     }
 
-    public async Task<(AtlasDbWarningDto? warning, Exception? e)> LoadActualWarning(DbContext context, string guidId,
+    public async Task<(AtlasDbWarningDto? warning, Exception? e)> LoadActualWarning(DbContext context, string warningId,
         CancellationToken token = default)
     {
         var (warning, ex) = await AtlasCoreCommandExtensions.HandleCommand(async () =>
         {
-            return await context.GetTable<AtlasDbWarningDto>().FirstOrDefaultAsync(w => w.Id == guidId, token);
+            return await context.GetTable<AtlasDbWarningDto>().FirstOrDefaultAsync(w => w.Id == warningId, token);
         });
         if (ex != null)
             return (null, ex);
         if (warning == null)
             return (null, null);
-        var (actions, ex2) = await _warningActionAccess.GetWhere(context, a=> a.DbWarningId == guidId, token);
+        var (actions, ex2) = await _warningActionAccess.GetWhere(context, a=> a.DbWarningId == warningId, token);
         if (ex2!= null)
             return (null, ex2);
         warning.Actions = actions;

@@ -37,15 +37,15 @@ public class LocalOSProvider
     {
         try
         {
-            var lastReadedLine = 0;
+            var linesRead = 0;
             var result = new List<string>(endLine);
             using (var reader = new StreamReader(filePath))
             {
                 string? line;
-                while (lastReadedLine < endLine && ((line = await reader.ReadLineAsync(token)) != null))
+                while (linesRead < endLine && ((line = await reader.ReadLineAsync(token)) != null))
                 {
                     result.Add(line);
-                    lastReadedLine++;
+                    linesRead++;
                 }
             }
             return result;

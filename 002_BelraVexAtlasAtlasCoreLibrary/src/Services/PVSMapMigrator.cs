@@ -62,7 +62,7 @@ public class PVSMapMigrator
             foreach (var migration in migrations.OrderBy(m => m.AppVersionOfMigration))
             {
                 await Task.Delay(10);
-                await migration.Migrate((DataConnectionTransaction)transaction);
+                await migration.Migrate(transaction);
                 await SetDbVersion(transaction, migration.AppVersionOfMigration);
             }
 

@@ -29,13 +29,13 @@ public enum WarningAnalyzerType {
     MISRACpp2023                = 1 << 7,
     [SAST(null, true)]
     MISRACpp2008                = 1 << 8,
-    [SAST("OWASP-", false)]
+    [SAST(AtlasConsts.SASTIdPrefixOWASP, false)]
     OWASP                       = 1 << 9,
-    [SAST("CWE-", false)]
+    [SAST(AtlasConsts.SASTIdPrefixCWE, false)]
     CWE                         = 1 << 10,
-    [SAST("SEC-", false)]
+    [SAST(AtlasConsts.SASTIdPrefixGOST, false)]
     GOST                        = 1 << 11,
-    [SAST("CERT-", false)]
+    [SAST(AtlasConsts.SASTIdPrefixCERT, false)]
     CERT                        = 1 << 12,
     ExternalTools               = 1 << 13
 }

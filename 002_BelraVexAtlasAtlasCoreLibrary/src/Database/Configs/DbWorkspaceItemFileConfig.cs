@@ -33,6 +33,6 @@ public static class DbWorkspaceItemFileConfig
                 
         // Configure ignored property that exists in the entity but should not be mapped to database
         builder.Entity<T>()
-            .Ignore(action => action.OriginalPath);
+            .Ignore(file => file.OriginalPath);
     }
 }

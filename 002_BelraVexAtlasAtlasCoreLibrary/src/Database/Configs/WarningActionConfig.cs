@@ -62,11 +62,11 @@ public static class WarningActionConfig
         // Configure inheritance with discriminator values
         builder.Entity<T>()
             .Inheritance(x => x.DbType, 
-                1, typeof(WarningSeverityAction))
+                AtlasConsts.WarningSeverityActionDiscriminatorId, typeof(WarningSeverityAction))
             .Inheritance(x => x.DbType, 
-                2, typeof(WarningStatusAction))
+                AtlasConsts.WarningStatusActionDiscriminatorId, typeof(WarningStatusAction))
             .Inheritance(x => x.DbType, 
-                3, typeof(WarningCommentAction));
+                AtlasConsts.WarningCommentActionDiscriminatorId, typeof(WarningCommentAction));
 
         // Configure WarningSeverityAction specific properties
         builder.Entity<WarningSeverityAction>()

@@ -10,6 +10,6 @@ namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Entities
 		public string Id { get; set; } = Guid.NewGuid().ToString();
 
 		public AppDataMode Mode { get; set; }
-		public int Version { get; set; } = 6;
+		public int Version { get; set; } = AtlasConsts.AppInternalVersion;
 	}
 }

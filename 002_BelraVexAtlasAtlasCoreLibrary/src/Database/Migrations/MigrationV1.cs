@@ -11,9 +11,9 @@ namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Migrations
 
 		public override async Task Migrate(DataConnectionTransaction transaction)
 		{
-			var table = await transaction.DataConnection.SetCommand(@"SELECT COUNT(*) FROM sqlite_master WHERE type='table' AND name='reports';")
+			var reportsTableCount = await transaction.DataConnection.SetCommand(@"SELECT COUNT(*) FROM sqlite_master WHERE type='table' AND name='reports';")
 				.ExecuteAsync<int>();
-			if (table > 0)
+			if (reportsTableCount > 0)
 			{
 				await transaction.DataConnection.SetCommand(@"ALTER TABLE reports RENAME TO 'warnings';")
 					.ExecuteAsync();
@@ -26,16 +26,16 @@ namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Migrations
 				await transaction.DataConnection.SetCommand(@"ALTER TABLE app_data_meta ADD COLUMN 'version' INTEGER DEFAULT 0;")
 					.ExecuteAsync();
 			}
-			var resCol = await transaction.DataConnection.SetCommand(@"SELECT COUNT(*) FROM pragma_table_info('warnings') WHERE name = 'default_order'")
+			var defaultOrderColumnCount = await transaction.DataConnection.SetCommand(@"SELECT COUNT(*) FROM pragma_table_info('warnings') WHERE name = 'default_order'")
 				.ExecuteAsync<int>();
-			if (resCol == 0)
+			if (defaultOrderColumnCount == 0)
 			{
 				await transaction.DataConnection.SetCommand(@"ALTER TABLE warnings ADD COLUMN 'default_order' INTEGER DEFAULT 0;")
 					.ExecuteAsync();
 			}
-			var countWarning = await transaction.DataConnection.SetCommand(@"SELECT 1 WHERE EXISTS ( SELECT 1 FROM warnings WHERE instr(actions, 'BelraVex.Atlas.BlazorViewer.Classes.') > 0);")
+			var oldActionTypesFound = await transaction.DataConnection.SetCommand(@"SELECT 1 WHERE EXISTS ( SELECT 1 FROM warnings WHERE instr(actions, 'BelraVex.Atlas.BlazorViewer.Classes.') > 0);")
 				.ExecuteAsync<int>();
-			if (countWarning > 0)
+			if (oldActionTypesFound > 0)
 			{
 				await transaction.DataConnection.SetCommand(@"UPDATE warnings SET
 				actions = (SELECT 

@@ -73,8 +73,7 @@ namespace BelraVex.Atlas.AtlasCoreLibrary.Database.Migrations
 										.ToListAsync() ?? throw new NullReferenceException("Can't read Warning Id and Warning Actions from 'warnings' table");
 				foreach (var item in warnings)
 				{
-					var actionsStr = item.Actions;
-					var elements = JsonConvert.DeserializeObject<IEnumerable<ActionsModel>>(actionsStr, new JsonSerializerSettings() { MetadataPropertyHandling = MetadataPropertyHandling.Ignore })
+					var elements = JsonConvert.DeserializeObject<IEnumerable<ActionsModel>>(item.Actions, new JsonSerializerSettings() { MetadataPropertyHandling = MetadataPropertyHandling.Ignore })
 						?? throw new NullReferenceException($"Can't deserialize row like a Warning Actions: {item.Actions}");
 					foreach (var element in elements)
 					{

@@ -55,7 +55,7 @@ public interface IDbAtlasMapAsyncService
     /// <summary>
     /// Вывод предупреждения по его ID
     /// </summary>
-    public Task<(AtlasDbWarningDto warning, Exception? e)> LoadActualWarning(DbContext context, string guidId, CancellationToken token = default);
+    public Task<(AtlasDbWarningDto warning, Exception? e)> LoadActualWarning(DbContext context, string warningId, CancellationToken token = default);
 
     /// <summary>
     /// Загрузка действий пользователя
@@ -79,9 +79,8 @@ public interface IDbAtlasMapAsyncService
             if (where != null)
                 query = query.Where(where(warningIds));
             totalCount = await query.CountAsync(token);
-            var addActions = await query.OrderByDescending(a => a.Date)
-                .Skip(pageSize * (pageNumber - 1)).Take(pageSize).ToListAsync(token);
-            actions.AddRange(addActions);
+            actions.AddRange(await query.OrderByDescending(a => a.Date)
+                .Skip(pageSize * (pageNumber - 1)).Take(pageSize).ToListAsync(token));
         });
 
         return exc is null

@@ -28,7 +28,7 @@ public interface IDbAtlasMapService
 	Task<Exception?> DeleteWarnings(DbContext context, IEnumerable<AtlasWarning?> warnings,
 		CancellationToken token = default);
 	
-	Task<Exception?> DeleteWarningsActions(DbContext context, IEnumerable<string?> guids,
+	Task<Exception?> DeleteWarningsActions(DbContext context, IEnumerable<string?> warningIds,
 		CancellationToken token = default);
 
 	Task<Exception?> DeleteAllWarningsActions(DbContext context, 

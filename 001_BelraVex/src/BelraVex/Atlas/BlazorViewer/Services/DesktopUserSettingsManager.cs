@@ -1,5 +1,6 @@
 #nullable enable
 
+using BelraVex.Atlas.AtlasUILibrary;
 using BelraVex.Atlas.AtlasUILibrary.Services;
 using BelraVex.Atlas.BlazorViewer.Classes;
 using BelraVex.Atlas.AtlasCoreLibrary;
@@ -24,7 +25,7 @@ public class DesktopUserSettingsManager : UserSettingsManagerBase<DesktopUserSet
             Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                 "EVBENOR-Studio LLC/Atlas",
-                "pvsviewer.json")
+                UIConsts.UserSettingsFileName)
         );
     }
     

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using BelraVex.Atlas.AtlasUILibrary;
 using BelraVex.Atlas.AtlasUILibrary.Services.JS;
 using Microsoft.JSInterop;
 
@@ -18,7 +19,7 @@ public class JsWorkspacePanelProvider : JsProvider
       resizerId,
       minHeight,
       maxPercentCoef,
-      "--workspace-panel-width");
+      UIConsts.CssVariableWorkspacePanelWidth);
   }
 
   public async Task RemoveResizeListener()

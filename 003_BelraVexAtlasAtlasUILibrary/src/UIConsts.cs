@@ -11,7 +11,7 @@ public class UIConsts
     public const int DefaultInputMaxLength = 100;
     public const int LargeInputMaxLength = 1000;
 
-    public const int PVSGridLineWidth = 26;
+    public const int PVSGridRowHeight = 26;
     public const int PVSGridVirtualizeThreshold = 50;
     public const int WarningCommentMaxLength = 400;
     public const int UserSettingsSavingDelayMs = 3000;

@@ -99,8 +99,8 @@ public class WarningCommentEdit : ComponentBase
         builder.AddComponentParameter(5, "Placeholder", this.localizer.MarkupPanel_EnterTheComment);
         builder.AddComponentParameter(6, "Lines", 3);
         builder.AddComponentParameter(7, "MaxLines", 5);
-        builder.AddComponentParameter(8, "MaxLength", 400);
-        builder.AddComponentParameter(9, "Counter", 400);
+        builder.AddComponentParameter(8, "MaxLength", UIConsts.WarningCommentMaxLength);
+        builder.AddComponentParameter(9, "Counter", UIConsts.WarningCommentMaxLength);
         builder.AddComponentParameter(10, "Variant", Variant.Outlined);
         builder.AddComponentParameter(11, "ReadOnly", this.ReportStateContainer.ReadOnly);
         builder.AddComponentParameter(12, "AutoGrow", true);

@@ -78,14 +78,14 @@ public class WarningCommentView : ComponentBase
             content.OpenComponent<MudText>(12);
             content.AddComponentParameter(13, "Typo", Typo.body2);
             content.AddAttribute(14, "ChildContent", (RenderFragment)(text =>
-                text.AddContent(15, AtlasWarningExtensions.ToString(CommentAction, localizer))));
+                text.AddContent(15, CommentAction.ToString(localizer))));
             content.CloseComponent();
             content.CloseElement();
 
             content.OpenComponent<MudStack>(17);
             content.AddComponentParameter(18, "Class", "column-gap-3");
-            content.AddComponentParameter(19, "AlignItems", (AlignItems?)AlignItems.Center);
-            content.AddComponentParameter(20, "Wrap", (Wrap?)Wrap.Wrap);
+            content.AddComponentParameter(19, "AlignItems", AlignItems.Center);
+            content.AddComponentParameter(20, "Wrap", Wrap.Wrap);
             content.AddComponentParameter(21, "Spacing", 0);
             content.AddComponentParameter(22, "Row", true);
             content.AddAttribute(23, "ChildContent", (RenderFragment)(header =>
@@ -143,7 +143,7 @@ public class WarningCommentView : ComponentBase
                     buttons.AddAttribute(58, "ChildContent", (RenderFragment)(tooltip =>
                     {
                         tooltip.OpenComponent<MudIconButton>(59);
-                        tooltip.AddComponentParameter(60, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(OnClickInfoInternal)));
+                        tooltip.AddComponentParameter(60, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClickInfoInternal));
                         tooltip.AddComponentParameter(61, "Icon", OpenInDialogIcon);
                         tooltip.AddComponentParameter(62, "Size", Size.Small);
                         tooltip.CloseComponent();
@@ -164,7 +164,7 @@ public class WarningCommentView : ComponentBase
                         actions.AddAttribute(74, "ChildContent", (RenderFragment)(tooltip =>
                         {
                             tooltip.OpenComponent<MudIconButton>(75);
-                            tooltip.AddComponentParameter(76, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => ChangeEditMode(true))));
+                            tooltip.AddComponentParameter(76, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ChangeEditMode(true)));
                             tooltip.AddComponentParameter(77, "Icon", EditIcon);
                             tooltip.AddComponentParameter(78, "Size", Size.Small);
                             tooltip.AddComponentParameter(79, "Disabled", !canEdit);
@@ -180,7 +180,7 @@ public class WarningCommentView : ComponentBase
                         actions.AddAttribute(86, "ChildContent", (RenderFragment)(tooltip =>
                         {
                             tooltip.OpenComponent<MudIconButton>(87);
-                            tooltip.AddComponentParameter(88, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(OnClickDeleteInternal)));
+                            tooltip.AddComponentParameter(88, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnClickDeleteInternal));
                             tooltip.AddComponentParameter(89, "Icon", DeleteIcon);
                             tooltip.AddComponentParameter(90, "Size", Size.Small);
                             tooltip.AddComponentParameter(91, "Disabled", !canEdit);

@@ -20,10 +20,6 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components
 
         [Inject] private IUserContainer userContainer { get; set; } = default!;
 
-        [Inject] private IServiceProvider serviceProvider { get; set; } = default!;
-
-        [Inject] private PVSMapManager evbenorMapManager { get; set; } = default!;
-
         [Inject] private AtlasLocalizationProvider localizer { get; set; } = default!;
 
         [Inject] private IWebHostEnvironment webHost { get; set; } = default!;
@@ -75,7 +71,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components
             builder.AddAttribute(9, "class", "header");
 
             builder.OpenElement(10, "img");
-            builder.AddAttribute(11, "src", UIUtils.WWWRootImageToBase64(webHost, "_content/AtlasUILibrary/img/logo_unicorn.png"));
+            builder.AddAttribute(11, "src", UIUtils.WWWRootImageToBase64(webHost, UIConsts.LogoUnicornPath));
             builder.AddAttribute(12, "class", "header-company-logo-unicorn");
             builder.CloseElement();
             builder.AddMarkupContent(13, "\r\n            ");
@@ -93,7 +89,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components
             builder.AddAttribute(21, "class", "company-site-container");
             builder.OpenElement(22, "img");
             builder.AddAttribute(23, "class", "company-site-logo");
-            builder.AddAttribute(24, "src", UIUtils.WWWRootImageToBase64(webHost, "_content/AtlasUILibrary/img/world-wide-web-icon.png"));
+            builder.AddAttribute(24, "src", UIUtils.WWWRootImageToBase64(webHost, UIConsts.LogoWWWPath));
             builder.CloseElement();
             builder.AddMarkupContent(25, "\r\n                    ");
             builder.OpenElement(26, "div");

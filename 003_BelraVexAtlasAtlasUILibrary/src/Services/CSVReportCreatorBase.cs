@@ -26,13 +26,13 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
         GridCategoryType category, bool sast, LoadingCircleParameters loadingParameters, CancellationToken token = default)
     {   
         var warnings = warningsRaw.ToList();
-        var (c, e) = await _evbenorMapManager.GetWarningComments(reportStateContainer, warnings, "CSV", token);
-        if (e != null)
-            return (false, e);
+        var (comments, error) = await _evbenorMapManager.GetWarningComments(reportStateContainer, warnings, "CSV", token);
+        if (error != null)
+            return (false, error);
 
         try
         {
-            await SaveInternal(reportStateContainer, warnings, c, filePath, category, sast, loadingParameters, token);
+            await SaveInternal(reportStateContainer, warnings, comments, filePath, category, sast, loadingParameters, token);
             return (true, null);
         }
         catch(OperationCanceledException)
@@ -85,9 +85,9 @@ public abstract class CSVReportCreatorBase : ICSVReportCreator
         row.Add(string.Join(",", warning.Positions.Select(p => $"{p.GetFileName()}:{p.LineNumber}")));
         row.Add(string.Join(",", warning.Positions.Select(p => $"{p.GetNormalizedFilePath(reportStateContainer.GetCurrentSourceTreeRoot(), reportStateContainer.GetCurrentBasePath(), true, reportStateContainer.IsPVSMapLoaded)}:{p.LineNumber}")));
 
-        if (warning.DbId != null && comments?.TryGetValue(warning.DbId, out var cmnts) == true)
+        if (warning.DbId != null && comments?.TryGetValue(warning.DbId, out var warningComments) == true)
         {
-            var orderedComments = cmnts.OrderByDescending(c => c.Date);
+            var orderedComments = warningComments.OrderByDescending(c => c.Date);
             foreach (var comment in orderedComments)
                 row.Add(comment.Comment.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' '));
         }

@@ -57,7 +57,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
             warningsLines.Clear();
             await using var htmlRenderer = new Microsoft.AspNetCore.Components.Web.HtmlRenderer(_serviceProvider, _serviceProvider.GetRequiredService<Microsoft.Extensions.Logging.ILoggerFactory>());
 
-            var (bitmaskCommentsMap, exception) = await _pvsMapManager.GetWarningComments(reportStateContainer, warnings, _localizer.StatisticsTab_Save_HtmlReport_Tooltip, token);
+            var (comments, exception) = await _pvsMapManager.GetWarningComments(reportStateContainer, warnings, _localizer.StatisticsTab_Save_HtmlReport_Tooltip, token);
             if (exception is not null)
             {
                 return false;
@@ -65,22 +65,21 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
 
             try
             {
-                var appDataMode = reportStateContainer.AppDataMode;
                 {
-                    var sourceCodedfiles = warnings.Where(w => !w.Reflection && w.Positions.Count > 0).GroupBy(w => w.FilePath);
+                    var warningsByFile = warnings.Where(w => !w.Reflection && w.Positions.Count > 0).GroupBy(w => w.FilePath);
 
-                    foreach (var sourceCodedfile in sourceCodedfiles)
+                    foreach (var fileWarnings in warningsByFile)
                     {
                         await Task.Yield();
 
                         token.ThrowIfCancellationRequested();
 
-                        var sourceCodedfilePath = AtlasUtils.NormalizePath(AtlasUtils.ApplySourceTreeRootToPath(
-                            sourceCodedfile.Key, reportStateContainer.GetCurrentSourceTreeRoot(), false,
+                        var filePath = AtlasUtils.NormalizePath(AtlasUtils.ApplySourceTreeRootToPath(
+                            fileWarnings.Key, reportStateContainer.GetCurrentSourceTreeRoot(), false,
                             reportStateContainer.GetCurrentBasePath(), reportStateContainer.IsPVSMapLoaded));
 
                         foreach (var entry in (await ReadWarningsCodeFragment(workspaceContainer, reportStateContainer,
-                            sourceCodedfilePath, sourceCodedfile, token)))
+                            filePath, fileWarnings, token)))
                         {
                             warningsLines.TryAdd(entry.Key, entry.Value);
                         }
@@ -104,17 +103,17 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
                 using FileStream fileStream = File.Create(savePath, 81920);
                 using StreamWriter stream = new StreamWriter(fileStream, bufferSize: 81920);
 
-                Dictionary<string, List<AtlasWarning>> warningJsonElementsDict = [];
+                Dictionary<string, List<AtlasWarning>> warningsByGroup = [];
                 foreach (var warning in warnings)
                 {
                     if (UIConsts.AnalyzerTypeByFilterCategories.TryGetValue(category, out var warningAnalyzerType)
                         && warning.SASTValues.TryGetValue(warningAnalyzerType, out var sastValues))
                     {
-                        foreach (var sasValue in sastValues)
+                        foreach (var sastValue in sastValues)
                         {
-                            if (!warningJsonElementsDict.TryAdd(sasValue, [warning]))
+                            if (!warningsByGroup.TryAdd(sastValue, [warning]))
                             {
-                                warningJsonElementsDict[sasValue].Add(warning);
+                                warningsByGroup[sastValue].Add(warning);
                             }
                         }
 
@@ -122,35 +121,35 @@ namespace BelraVex.Atlas.AtlasUILibrary.Services
                     }
 
                     var key = warning.Code;
-                    if (!warningJsonElementsDict.TryAdd(key, [warning]))
+                    if (!warningsByGroup.TryAdd(key, [warning]))
                     {
-                        warningJsonElementsDict[key].Add(warning);
+                        warningsByGroup[key].Add(warning);
                     }
                 }
 
-                var contentsHtml = WarningsReportContents.GetContentsTable(warningJsonElementsDict, _localizer);
+                var contentsHtml = WarningsReportContents.GetContentsTable(warningsByGroup, _localizer);
                 await stream.WriteAsync(reportTitle);
                 await stream.WriteAsync(contentsHtml);
                 await stream.WriteAsync(_warningPageStartTag);
 
                 var i = 0;
-                foreach (var codeElement in warningJsonElementsDict.OrderBy(w => w.Key))
+                foreach (var group in warningsByGroup.OrderBy(w => w.Key))
                 {
-                    var displayDiagnosticTitle = false;
-                    foreach (var diagnostic in codeElement.Value.OrderBy(w => w.FilePath))
+                    var groupHeaderWritten = false;
+                    foreach (var diagnostic in group.Value.OrderBy(w => w.FilePath))
                     {
-                        if (!displayDiagnosticTitle)
+                        if (!groupHeaderWritten)
                         {
                             await stream.WriteAsync($"""<div class="diagnostic-group">""");
-                            await stream.WriteAsync($"""<a name="{codeElement.Key}"><h3 class="diagnostic-group-title">{_localizer.StatisticsTab_WReport_Warnings} {codeElement.Key}</h3></a>""");
+                            await stream.WriteAsync($"""<a name="{group.Key}"><h3 class="diagnostic-group-title">{_localizer.StatisticsTab_WReport_Warnings} {group.Key}</h3></a>""");
                         }
 
-                        await stream.WriteAsync(WarningsReportTable.GetTableHtml(diagnostic, category, warningsLines, _userContainer, reportStateContainer, bitmaskCommentsMap!, _localizer));
+                        await stream.WriteAsync(WarningsReportTable.GetTableHtml(diagnostic, category, warningsLines, _userContainer, reportStateContainer, comments!, _localizer));
                         
-                        if (!displayDiagnosticTitle)
+                        if (!groupHeaderWritten)
                         {
                             await stream.WriteAsync("""</div>""");
-                            displayDiagnosticTitle = true;
+                            groupHeaderWritten = true;
                         }
                     }
 

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
+using BelraVex.Atlas.AtlasCoreLibrary;
 using BelraVex.Atlas.AtlasCoreLibrary.Classes;
 using BelraVex.Atlas.AtlasUILibrary.Classes.EventArguments;
 using BelraVex.Atlas.AtlasCoreLibrary.Database.Entities;
@@ -114,7 +115,7 @@ public class PVSMapManager
         {
             var (dbSchemaVersion, pendingMigrations) = await _migrator.GetPendingMigrations(filePath);
 
-            if (dbSchemaVersion > 6) // Версия базы данных отчёта новее, чем поддерживает Atlas.
+            if (dbSchemaVersion > AtlasConsts.AppInternalVersion) // Версия базы данных отчёта новее, чем поддерживает Atlas.
                 return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_ApplyMigrationsError_NewestVersion, _localizer.EVBENOR_Studio_Map)));
 
             if (pendingMigrations.Count > 0) // Требуется миграция
@@ -138,9 +139,9 @@ public class PVSMapManager
                         {
                             { x => x.OnSubmitFunc, async () => await _migrator.ApplyPendingMigrations(filePath, pendingMigrations) is null }
                         });
-                    if (dialogResult.Canceled || dialogResult.Data is not bool dialogApplyErrors)
+                    if (dialogResult.Canceled || dialogResult.Data is not bool migrationsApplied)
                         return (false, null);
-                    if (!dialogApplyErrors)
+                    if (!migrationsApplied)
                         return (false, new AtlasError(string.Format(_localizer.EVBENORMap_Loading_ApplyMigrationsError, _localizer.EVBENOR_Studio_Map)));
                 }
             }
@@ -276,12 +277,12 @@ public class PVSMapManager
                 {
                     (var workspaceItemFile, var exception) = await _dbAtlasMapService.LoadWorkspaceFile(context, workspaceFileItem.DbId, token);
                     if (exception is not null)
-                        return ((byte[]?)null, exception);
+                        return (null, exception);
                     if (workspaceItemFile is not null)
                         return (workspaceItemFile.Content, null);
                 }
             }
-            return ((byte[]?)null, new AtlasError(string.Format(_localizer.EVBENORMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.EVBENOR_Studio_Map)));
+            return (null, new AtlasError(string.Format(_localizer.EVBENORMap_FileReading_Snack_FileNotFound, Path.GetFileName(filePath), _localizer.EVBENOR_Studio_Map)));
         }
 
         var bytes = await _osProvider.ReadFileBytes(filePath, token);
@@ -307,8 +308,8 @@ public class PVSMapManager
                     {
                         if (workspaceItemFile.Content is null)
                             return (null, null);
-                        var htmlString = Encoding.UTF8.GetString(workspaceItemFile.Content);
-                        return (htmlString.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToList(), null);
+                        var text = Encoding.UTF8.GetString(workspaceItemFile.Content);
+                        return (text.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToList(), null);
                     }
                 }
             }

@@ -89,7 +89,7 @@ public class SarifReportCreator
         var pvsRun = CreatePVSRun();
         var externalRun = CreateExternalRun();
 
-        foreach (List<AtlasWarning> batch in warnings.GetBatchesByTotalCount(10, 1000))
+        foreach (List<AtlasWarning> batch in warnings.GetBatchesByTotalCount(UIConsts.GridSarifBatchTotalPieces, UIConsts.GridSarifMinBatchThresholdCount))
         {
             await Task.Delay(10);
             token.ThrowIfCancellationRequested();
@@ -124,7 +124,7 @@ public class SarifReportCreator
                             ArtifactLocation = new ArtifactLocation
                             {
                                 Uri = new Uri(positionPath, uriKind),
-                                UriBaseId = uriKind.Equals(UriKind.Absolute) ? null : "%SRCROOT%"
+                                UriBaseId = uriKind.Equals(UriKind.Absolute) ? null : UIConsts.SARIFReportRelativeUriBaseIdPropertyKey
                             },
                             Region = new Region
                             {
@@ -137,13 +137,13 @@ public class SarifReportCreator
                     });
                 }
 
-                diagnostic.SetProperty("status", _localizer.GetLocalizedWarningStatusType(warning.Status));
-                diagnostic.SetProperty("severity", _localizer.GetLocalizedWarningSeverityType(warning.Severity));
+                diagnostic.SetProperty(UIConsts.SARIFReportStatusPropertyKey, _localizer.GetLocalizedWarningStatusType(warning.Status));
+                diagnostic.SetProperty(UIConsts.SARIFReportSeverityPropertyKey, _localizer.GetLocalizedWarningSeverityType(warning.Severity));
 
                 if (comments.TryGetValue(warning.DbId, out var commentActions) && commentActions.Count > 0)
                 {
                     diagnostic.SetProperty(
-                        "comments",
+                        UIConsts.SARIFReportCommentsPropertyKey,
                         commentActions.Select(
                             action => new ResultComment
                             {
@@ -179,7 +179,7 @@ public class SarifReportCreator
 
     private Run CreatePVSRun()
     {
-        var pvsRun = new Run
+        return new Run
         {
             Tool = new Tool
             {
@@ -191,13 +191,11 @@ public class SarifReportCreator
             },
             Results = []
         };
-
-        return pvsRun;
     }
 
     private static Run CreateExternalRun()
     {
-        var externalRun = new Run
+        return new Run
         {
             Tool = new Tool
             {
@@ -208,7 +206,5 @@ public class SarifReportCreator
             },
             Results = []
         };
-
-        return externalRun;
     }
 }

@@ -65,8 +65,7 @@ public class ThemeProvider
     }
 
     private void UpdateTheme() {
-        EventHandler onChange = OnChange;
-        onChange?.Invoke(this, EventArgs.Empty);
+        OnChange?.Invoke(this, EventArgs.Empty);
     }
 
     private Task OnSystemPreferenceChanged(bool newValue) {

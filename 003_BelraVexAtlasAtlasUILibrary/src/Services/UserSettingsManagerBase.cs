@@ -11,7 +11,7 @@ public abstract class UserSettingsManagerBase<TSettings> : IDisposable where TSe
 
     public string SettingsFilePath { get; protected set; }
 
-    protected virtual double SaveInterval => 3000;
+    protected virtual double SaveInterval => UIConsts.UserSettingsSavingDelayMs;
 
     protected readonly System.Timers.Timer _userSettingsSavingTimer;
 

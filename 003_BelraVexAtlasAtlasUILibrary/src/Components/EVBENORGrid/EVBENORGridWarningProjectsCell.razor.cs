@@ -30,7 +30,7 @@ public class EVBENORGridWarningProjectsCell : SmartRenderSetParameters
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(headerBuilder =>
             {
                 headerBuilder.OpenComponent<MudStack>(9);
-                headerBuilder.AddComponentParameter(10, "AlignItems", (AlignItems?)AlignItems.Center);
+                headerBuilder.AddComponentParameter(10, "AlignItems", AlignItems.Center);
                 headerBuilder.AddComponentParameter(11, "Spacing", 1);
                 headerBuilder.AddComponentParameter(12, "Row", true);
                 headerBuilder.AddAttribute(13, "ChildContent", (RenderFragment)(stackBuilder =>

@@ -29,8 +29,6 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 		[Inject]
 		private IUserContainer userContainer { get; set; } = default!;
 		[Inject]
-		private PVSMapManager pvsmapManager { get; set; } = default!;
-		[Inject]
 		private AtlasDialogService dialogService { get; set; } = default!;
 
 		[CascadingParameter]
@@ -174,7 +172,7 @@ namespace BelraVex.Atlas.AtlasUILibrary.Components.History
 
 		private async Task<(List<WarningAction> list, int totalCount)> LoadDataFromPVSMap()
 		{
-			DbContext context = DbContext.Create(ReportStateContainer.PVSReportFilePath, true)!;
+			DbContext context = DbContext.Create(ReportStateContainer.PVSReportFilePath, true);
 
 			try
 			{

@@ -154,8 +154,8 @@ public class PVSGridCommentDialog : ComponentBase
             stackBuilder.AddComponentParameter(44, "Placeholder", localizer.MarkupPanel_EnterTheComment);
             stackBuilder.AddComponentParameter(45, "Lines", 3);
             stackBuilder.AddComponentParameter(46, "MaxLines", 5);
-            stackBuilder.AddComponentParameter(47, "MaxLength", 400);
-            stackBuilder.AddComponentParameter(48, "Counter", (int?)400);
+            stackBuilder.AddComponentParameter(47, "MaxLength", UIConsts.WarningCommentMaxLength);
+            stackBuilder.AddComponentParameter(48, "Counter", UIConsts.WarningCommentMaxLength);
             stackBuilder.AddComponentParameter(49, "Variant", Variant.Outlined);
             stackBuilder.AddComponentParameter(50, "Disabled", loading);
             stackBuilder.AddComponentParameter(51, "AutoGrow", true);

@@ -45,7 +45,7 @@ public class PVSGridSwitchMenuItem : ComponentBase
         builder.AddAttribute(3, "ChildContent", (RenderFragment)(itemBuilder =>
         {
             itemBuilder.OpenComponent<MudStack>(4);
-            itemBuilder.AddComponentParameter(5, "AlignItems", (AlignItems?)AlignItems.Center);
+            itemBuilder.AddComponentParameter(5, "AlignItems", AlignItems.Center);
             itemBuilder.AddComponentParameter(6, "Spacing", 2);
             itemBuilder.AddComponentParameter(7, "Row", true);
             itemBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(rowBuilder =>

@@ -90,10 +90,10 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
                     containerBuilder.AddComponentParameter(1, "OnClick",
                         EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClickSelectCategory(tuple.category, tuple.status)));
                     containerBuilder.AddComponentParameter(2, "Class", "px-3");
-                    containerBuilder.AddComponentParameter(3, "Variant", (Variant?)Variant.Outlined);
-                    containerBuilder.AddComponentParameter(4, "Color", (Color?)(tuple.red ? Color.Error : Color.Default));
+                    containerBuilder.AddComponentParameter(3, "Variant", Variant.Outlined);
+                    containerBuilder.AddComponentParameter(4, "Color", (tuple.red ? Color.Error : Color.Default));
                     containerBuilder.AddComponentParameter(5, "Text", count.ToString());
-                    containerBuilder.AddComponentParameter(6, "Size", (Size?)Size.Small);
+                    containerBuilder.AddComponentParameter(6, "Size", Size.Small);
                     containerBuilder.CloseComponent();
                 }
                 else
@@ -157,7 +157,7 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
 
         builder.OpenComponent<MudFileUpload<IBrowserFile>>(4);
         builder.AddComponentParameter(5, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, DownloadMisraReport));
-        builder.AddComponentParameter(6, "Accept", ".txt");
+        builder.AddComponentParameter(6, "Accept", UIConsts.GrpFileSuitableExtensions);
         builder.AddComponentReferenceCapture(7, value => fileUpload = (MudFileUpload<IBrowserFile>)value);
         builder.CloseComponent();
     }
@@ -288,7 +288,7 @@ public class StatisticsTab : SmartRenderSetParameters, IDisposable
         }
 
         builder.OpenComponent<MudStack>(0);
-        builder.AddComponentParameter(1, "Justify", (Justify?)Justify.FlexStart);
+        builder.AddComponentParameter(1, "Justify", Justify.FlexStart);
         builder.AddComponentParameter(2, "Spacing", 2);
         builder.AddComponentParameter(3, "Row", true);
         builder.AddAttribute(4, "ChildContent", (RenderFragment)(stackBuilder =>

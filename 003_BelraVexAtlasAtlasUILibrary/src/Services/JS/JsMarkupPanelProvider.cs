@@ -34,7 +34,7 @@ public class JsMarkupPanelProvider(IJSRuntime runtime) : JsProvider(runtime)
             resizerId,
             minWidth,
             maxPercentCoef,
-            "--markup-panel-width",
+            UIConsts.CssVariableMarkupPanelWidth,
             dotnetReference,
             methodName,
             isOpen

@@ -63,13 +63,12 @@ public class JsPVSComponentProvider(IJSRuntime runtime) : JsProvider(runtime)
         bool percents
     )
     {
-        var res = await Execute<Dictionary<string, double>>(
+        return await Execute<Dictionary<string, double>>(
             "table_columns.fixColumnsSize",
             tableClass,
             minWidth,
             targetWidth,
             percents
         );
-        return res;
     }
 }

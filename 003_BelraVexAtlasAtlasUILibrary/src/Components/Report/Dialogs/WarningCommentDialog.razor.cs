@@ -30,8 +30,8 @@ public partial class WarningCommentDialog : ComponentBase
             contentBuilder.OpenComponent<MudTextField<string>>(3);
             contentBuilder.AddComponentParameter(4, "Class", "input-multiline-dense pt-4");
             contentBuilder.AddComponentParameter(5, "Placeholder", localizer.MarkupPanel_EnterTheComment);
-            contentBuilder.AddComponentParameter(6, "MaxLength", 400);
-            contentBuilder.AddComponentParameter(7, "Counter", Editable ? (int?)400 : null);
+            contentBuilder.AddComponentParameter(6, "MaxLength", UIConsts.WarningCommentMaxLength);
+            contentBuilder.AddComponentParameter(7, "Counter", Editable ? (int?)UIConsts.WarningCommentMaxLength : null);
             contentBuilder.AddComponentParameter(8, "Variant", Variant.Outlined);
             contentBuilder.AddComponentParameter(9, "ReadOnly", !Editable);
             contentBuilder.AddComponentParameter(10, "AutoGrow", true);

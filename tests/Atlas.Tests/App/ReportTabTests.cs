@@ -145,6 +145,7 @@ public class ReportTabTests
 			Assert.Equal("V501", app.Warnings.ActiveWarning.Code);
 			Assert.Contains("main.cpp 10", app.Window.Find(".markup-panel").TextContent);
 
+			app.Window.WaitForAssertion(() => Assert.True(app.Window.FindAll(".editor-line-navigation-widget button").Count > 2));
 			app.Window.FindAll(".editor-line-navigation-widget button")[2].Click();
 			app.Window.WaitForAssertion(() => Assert.Equal(["main.cpp", "util.h [ID:1]"], EditorTabs(app)));
 			Assert.Contains("Could not find the file /no/util.h", EditorText(app));
